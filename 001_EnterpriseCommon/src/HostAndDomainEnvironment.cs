@@ -1,0 +1,23 @@
+using System.Net;
+using System.Net.NetworkInformation;
+
+namespace Enterprise.Common
+{
+    public static class HostAndDomainEnvironment
+    {
+        public static string FullMachineName
+        {
+            get
+            {
+                var globalProperties = IPGlobalProperties.GetIPGlobalProperties();
+                var hostname = Dns.GetHostName();
+                var computerDomainName = globalProperties.DomainName;
+                // Host "pc01" and domain "corp.local" give "pc01.corp.local"; with an empty domain
+                // the result is "pc01.".
+                var computerName = hostname + "." + computerDomainName;
+                return computerName;
+            }
+
+        }
+    }
+}

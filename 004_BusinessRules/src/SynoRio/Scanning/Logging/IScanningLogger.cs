@@ -1,0 +1,16 @@
+using System;
+using InterceptorContext;
+
+namespace SynoRio.Scanning.Logging
+{
+	public interface IScanningLogger<in TMessage, in TScanResult> where TMessage : IMessage
+	{
+		/// <summary>
+		/// The base issue date may be null when it is not known.
+		/// </summary>
+		void WriteMessageProcessed(
+			IMessageScanContext<TMessage, TScanResult> scanningContext, DateTime? baseIssueDate, string verdict);
+        
+        void WriteBasesCorrupted(string message);
+	}
+}
