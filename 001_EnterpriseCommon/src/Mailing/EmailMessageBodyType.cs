@@ -1,0 +1,8 @@
+namespace Enterprise.Common.Mailing
+{
+    public enum EmailMessageBodyType
+    {
+        Text,
+        Html
+    }
+}

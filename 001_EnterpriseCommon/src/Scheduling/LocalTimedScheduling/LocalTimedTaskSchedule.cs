@@ -1,0 +1,6 @@
+namespace Enterprise.Common.Scheduling.LocalTimedScheduling
+{
+    public class LocalTimedTaskSchedule
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Enterprise.Common.Services
+{
+    public class RemoteWrapper
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Enterprise.Common.Services.Wcf
+{
+    public interface IWcfDisposableServiceProvider : IWcfServiceProvider, IDisposable
+    {
+    }
+}

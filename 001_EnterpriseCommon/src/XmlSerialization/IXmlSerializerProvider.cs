@@ -1,0 +1,9 @@
+using System;
+using Enterprise.Common.Patterns;
+
+namespace Enterprise.Common.XmlSerialization
+{
+    public interface IXmlSerializerProvider : IHandler<Type, IXmlSerializer>
+    {
+    }
+}
