@@ -1,0 +1,14 @@
+using System;
+
+namespace Enterprise.Common
+{
+    /// <summary>
+    /// Tells the current time; tests give their own to control it.
+    /// </summary>
+    public interface ICurrentTimeProvider
+    {
+        DateTime GetCurrentLocalTime();
+
+        DateTime GetCurrentUtcTime();
+    }
+}
