@@ -31,6 +31,12 @@ namespace Enterprise.Common
             return value;
         }
 
+        public static T GetNotNull<T, TException>(this T value, Func<TException> exceptionFactory) where T : class where TException : Exception
+        {
+            CheckNotNull(value, exceptionFactory);
+            return value;
+        }
+
         public static void EnsureNotNull(object value, string name)
         {
             if (value == null)

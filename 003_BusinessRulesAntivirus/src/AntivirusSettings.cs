@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Configuration.SecurityForExchange.Antivirus;
-using Configuration.SecurityForExchange.Statistics;
 using Enterprise.Common;
 using Enterprise.Common.Text;
 using Enterprise.Configuration.Subsets.Antivirus;

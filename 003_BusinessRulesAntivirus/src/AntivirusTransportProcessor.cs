@@ -2,9 +2,7 @@ namespace BusinessRules.Antivirus
 {
     using BusinessRules.Antivirus.AntivirusScannerService;
     using BusinessRules.Scanning;
-    using BusinessRules.Scanning.Antivirus;
     using BusinessRules.Scanning.Transport;
-    using Enterprise.Common.ErrorHandling;
     using Enterprise.Common.Interop;
     using Enterprise.Common.IO;
     using Enterprise.Common.Logging;

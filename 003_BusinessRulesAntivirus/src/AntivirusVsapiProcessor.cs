@@ -1,10 +1,9 @@
 using Enterprise.Common.IO;
 using Enterprise.Common.Logging;
 using Enterprise.Common.XmlSerialization;
-using ExchangeIntegration.Mailbox.Scanner;
+using Mailbox.Scanner;
 using BusinessRules.Antivirus.AntivirusScannerService;
 using BusinessRules.Scanning;
-using Enterprise.Common.ErrorHandling;
 using Enterprise.Scanning.Antivirus;
 using InterceptorContext;
 

@@ -12,13 +12,11 @@ using Enterprise.Common.Patterns.ObjectsPooling;
 using Enterprise.Licensing;
 using Enterprise.ObjectStore;
 using Enterprise.Scanning.Antivirus;
-using Enterprise.Updater.Controller;
 using InterceptorContext;
 using BusinessRules.Antivirus.AntivirusScannerService;
+using EngineEvents = BusinessRules.Antivirus.AntivirusScannerService.EngineEvents;
 using BusinessRules.Scanning;
 using BusinessRules.Scanning.Logging;
-using Resources.Strings;
-using Enterprise.Common.Helpers;
 using Scanning.Antivirus.Engine.Interop;
 using AntivirusAction = Enterprise.Configuration.Subsets.Antivirus.AntivirusAction;
 
@@ -92,7 +90,7 @@ namespace BusinessRules.Antivirus
                 FillScannedObjects(context);
                 // A timeout from the engine counts as a failure just like a scanning error, so the
                 // caller sees both the same way.
-                failed = context.ScanResult.EngineResult == AntivirusScanResult.ScanningFailed || context.ScanResult.EngineResult == AntivirusScanResult.XprotTimeoutHappened;
+                failed = context.ScanResult.EngineResult == AntivirusScanResult.ScanningFailed || context.ScanResult.EngineResult == AntivirusScanResult.Timeout;
                 // Subscribers run after FillScannedObjects, so they see the per-object findings;
                 // they may also change the context before the log entry is written.
                 this.MessageScanned(context);
@@ -173,7 +171,7 @@ namespace BusinessRules.Antivirus
                 AntivirusSettings.UpdateStatus.IssueDate,
                 context.ScanResult.EngineResult.ToString());
 
-            if (context.ScanResult.EngineResult == AntivirusScanResult.VirusBasesAreCorrupted)
+            if (context.ScanResult.EngineResult == AntivirusScanResult.InvalidBases)
             {
                 // The message names this machine, so the warning points to the server whose
                 // signature bases are damaged.

@@ -1,5 +1,5 @@
 using Enterprise.Common;
-using ExchangeIntegration.Mailbox.Scanner;
+using Mailbox.Scanner;
 using Enterprise.Notifications;
 
 namespace BusinessRules.Antivirus

@@ -1,4 +1,4 @@
-using ExchangeIntegration.Mailbox.Scanner;
+using Mailbox.Scanner;
 using Enterprise.Notifications;
 
 namespace BusinessRules.Antivirus

@@ -3,7 +3,6 @@ using BusinessRules.Antivirus.AntivirusScannerService;
 using BusinessRules.Scanning;
 using Common;
 using Enterprise.Common;
-using Enterprise.Common.Configuration;
 using Enterprise.Configuration.ClientHolder;
 using Enterprise.Configuration.ClientHolder.Interfaces;
 using Mailbox.Scanner;

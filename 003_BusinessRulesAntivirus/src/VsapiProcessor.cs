@@ -11,8 +11,6 @@ using Enterprise.ObjectStore;
 using Enterprise.Scanning;
 using Enterprise.Scanning.Antivirus;
 using Enterprise.Statistics;
-using Enterprise.Updater;
-using ExchangeIntegration;
 using global::Scanning.Antivirus.Engine.Interop;
 using Common;
 

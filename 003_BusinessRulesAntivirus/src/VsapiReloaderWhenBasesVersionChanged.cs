@@ -2,7 +2,6 @@ using Common.Registry;
 using Enterprise.Configuration;
 using Enterprise.Configuration.Subsets.Antivirus;
 using Enterprise.Configuration.Subsets.Updates;
-using Enterprise.Updater.Controller;
 
 namespace BusinessRules.Antivirus
 {

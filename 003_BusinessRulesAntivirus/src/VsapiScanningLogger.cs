@@ -36,7 +36,7 @@ namespace BusinessRules.Antivirus
             // with the parameter name.
             AdvancedGuard.CheckValuesNotNull(new { message });
             ((IComponentLogger)ComponentLogger).Write(
-                Enterprise.Common.Logging.EventSeverity.Information,
+                Enterprise.Common.Logging.EventSeverity.Informational,
                 string.Format(
                     MessageProcessedText, 
                     message.From, message.To, message.Subject, message.FileName, message.Verdict, message.ActionPerformed));
@@ -51,15 +51,15 @@ namespace BusinessRules.Antivirus
         {
             AdvancedGuard.CheckValuesNotNull(new { scanningContext });
             // Only body and attachment parts are supported; any other part type throws
-            // NotImplementedException, so such a message cannot be logged.
+            // NotSupportedException, so such a message cannot be logged.
             switch (scanningContext.Message.PartType)
             {
                 case Mailbox.Scanner.MessagePartType.MessageBody:
-                    return ScanningObjectType.MessageBody;
+                    return ScanningObjectType.Body;
                 case Mailbox.Scanner.MessagePartType.MessageAttachment:
-                    return ScanningObjectType.MessageAttachment;
+                    return ScanningObjectType.Attachment;
                 default:
-                    throw new System.NotImplementedException();
+                    throw new System.NotSupportedException();
             }
         }
     }

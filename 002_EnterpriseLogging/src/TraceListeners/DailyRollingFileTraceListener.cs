@@ -13,7 +13,7 @@ namespace Enterprise.Logging.TraceListeners
     public sealed class DailyRollingFileTraceListener : RollingFileTraceListenerBase
     {
         public DailyRollingFileTraceListener(FileRollingLoggerConfigurationBase configuration, object header, ILogFormatter formatter, ICurrentTimeProvider currentTimeProvider, IPathInfoProvider pathInfoProvider)
-            : base(FileRollerHelpers.MakeRollingLoggerConfiguration(configuration), header, formatter, new ExceptionHandlingJobExecuter(new ThreadPooledJobExecuteQueue(JobExecuterCleanupBehaviour.KeepVictim), new BackgroundTaskJobExceptionHandlingStrategy()),
+            : base(FileRollerHelpers.MakeRollingLoggerConfiguration(configuration), header, formatter, new ExceptionHandlingJobExecuter(new ThreadPooledJobExecuteQueue(JobExecuterCleanupBehaviour.ExecuteAllOnDispose), new BackgroundTaskJobExceptionHandlingStrategy()),
                    new DailyFileRoller(FileRollerHelpers.MakeFileRollerConfiguration<FileRollerConfigurationBase>(configuration), currentTimeProvider, pathInfoProvider))
         {
         }

@@ -7,7 +7,6 @@ using Configuration.SecurityForExchange.Antivirus;
 using Enterprise.Common;
 using Enterprise.Common.Text;
 using Enterprise.Common.Utilities;
-using Enterprise.Configuration.Subsets.Miscellaneous;
 using Enterprise.ObjectStore;
 using Enterprise.Scanning.Antivirus;
 using global::Scanning.Antivirus.Engine;
@@ -96,7 +95,7 @@ namespace BusinessRules.Antivirus.AntivirusScannerService
             // empty array means nothing is skipped.
             _exclusionPatterns = _antivirusExclusionSettings.ExcludedFileMasks.Enabled
                 ? _antivirusExclusionSettings.ExcludedFileMasks.List.Select(mask =>
-                        WildcardPatternFactory.Create(mask.Item, WildcardPatternMatching.Exactly)).ToArray()
+                        WildcardPatternFactory.Create(mask.Item, WildcardPatternMatching.CaseSensitive)).ToArray()
                 : new Regex[0];
         }
 

@@ -13,7 +13,7 @@ namespace BusinessRules.Antivirus.BackgroundScanning
         {
             if (BackgroundScanningRegistryUtils.IsBackgroundScanningActive())
             {
-                taskManager.GetTaskOperator(backgroundScanningTaskId).Run(TaskStartReason.NormalSchedule);
+                taskManager.GetTaskOperator(backgroundScanningTaskId).Run(TaskStartReason.Scheduled);
             }
         }
     }

@@ -1,7 +1,7 @@
 using Enterprise.Notifications;
 using Enterprise.Notifications.Providers;
 using Enterprise.Configuration.Subsets.Updates;
-using Enterprise.Scanning;
+using Enterprise.Common.Localizing;
 
 
 namespace BusinessRules.Antivirus.Notification
@@ -21,12 +21,12 @@ namespace BusinessRules.Antivirus.Notification
         /// <summary>
         /// Initializes a new instance of the <see cref="AntivirusEnvironmentEntityProvider"/> class
         /// </summary>
+        /// <param name="baseProvider">The <see cref="IEntityValueProvider">provider</see> asked for the other entities</param>
         /// <param name="subset">A <see cref="IAntivirusUpdateStatusSubset">configuration snapshot</see> to retrieve environment properties from</param>
-        /// <param name="resourcePathBuilder">A <see cref="IResourcePathBuilder">builder</see> of the resource path</param>
-        /// <param name="manifestSection">A <see cref="ManifestSection">section</see> of the resource manifest</param>
+        /// <param name="resourceProvider">An <see cref="IResourceProvider">object</see> that provides access to resources</param>
         public AntivirusEnvironmentEntityProvider(
-            IAntivirusUpdateStatusSubset subset, IResourcePathBuilder resourcePathBuilder, ManifestSection manifestSection)
-            : base(resourcePathBuilder, manifestSection)
+            IEntityValueProvider baseProvider, IAntivirusUpdateStatusSubset subset, IResourceProvider resourceProvider)
+            : base(baseProvider, resourceProvider)
         {
             // The lambdas read the subset each time a template is applied, not when the provider
             // is built, so the values reflect the current update status.

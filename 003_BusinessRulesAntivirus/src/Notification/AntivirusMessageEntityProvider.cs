@@ -23,12 +23,11 @@ namespace BusinessRules.Antivirus.Notification
         /// <summary>
         /// Initializes a new instance of the <see cref="AntivirusMessageEntityProvider"/> class
         /// </summary>
+        /// <param name="baseProvider">The <see cref="IEntityValueProvider">provider</see> asked for the other entities</param>
         /// <param name="message">A <see cref="IMessage">message</see> to retrieve properties from</param>
-        /// <param name="resourcePathBuilder">A <see cref="IResourcePathBuilder">builder</see> of the resource path</param>
-        /// <param name="manifestSection">A <see cref="ManifestSection">section</see> of the resource manifest</param>
         public AntivirusMessageEntityProvider(
-            IMessage message, IResourcePathBuilder resourcePathBuilder, ManifestSection manifestSection)
-            : base(resourcePathBuilder, manifestSection)
+            IEntityValueProvider baseProvider, IMessage message)
+            : base(baseProvider)
         {
             RegisterGetProperty(Subject, () => message.Subject);
             RegisterGetProperty(From, () => message.From);

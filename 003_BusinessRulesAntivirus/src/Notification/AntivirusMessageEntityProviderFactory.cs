@@ -2,7 +2,6 @@ using Enterprise.Common;
 using Enterprise.Common.Localizing;
 using Enterprise.Configuration.Subsets.Updates;
 using Enterprise.Notifications;
-using Enterprise.Notifications.Extensions;
 using Enterprise.Notifications.Providers;
 using InterceptorContext;
 

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ExchangeIntegration.Transport.Antivirus.Sync.Interface;
 using Enterprise.Common;
 using Enterprise.Common.Collections;
 using Enterprise.Common.Mailing;

@@ -20,12 +20,11 @@ namespace BusinessRules.Antivirus.Notification
         /// <summary>
         /// Initializes a new instance of the <see cref="AntivirusVsapiMessageEntityProvider"/> class
         /// </summary>
+        /// <param name="baseProvider">The <see cref="IEntityValueProvider">provider</see> asked for the other entities</param>
         /// <param name="message">A <see cref="IVsapiMessage">message</see> to retrieve properties from</param>
-        /// <param name="resourcePathBuilder">A <see cref="IResourcePathBuilder">builder</see> of the resource path</param>
-        /// <param name="manifestSection">A <see cref="ManifestSection">section</see> of the resource manifest</param>
         public AntivirusVsapiMessageEntityProvider(
-            IVsapiMessage message, IResourcePathBuilder resourcePathBuilder, ManifestSection manifestSection)
-            : base(resourcePathBuilder, manifestSection)
+            IEntityValueProvider baseProvider, IVsapiMessage message)
+            : base(baseProvider)
         {
             // Values are read lazily from the message, so changes made after construction show up
             // in the template output.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BusinessRules.Antivirus.AntivirusScannerService;
 using BusinessRules.Antivirus.Notification;
-using BusinessRules.Antivirus.Settings;
 using Configuration.SecurityForExchange.Notifications;
 using Enterprise.Common;
 using Enterprise.Common.Logging;

@@ -55,7 +55,7 @@ namespace BusinessRules.Antivirus.OnScanActions
                 return AntivirusSettings.ErrorFilterAction;
             }
 
-            if (cumulativeScanResult.EngineResult == Enterprise.Scanning.Antivirus.AntivirusScanResult.AntivirusServerTimeout)
+            if (cumulativeScanResult.EngineResult == Enterprise.Scanning.Antivirus.AntivirusScanResult.Timeout)
             {
                 return AntivirusSettings.TimeoutFilterAction;
             }

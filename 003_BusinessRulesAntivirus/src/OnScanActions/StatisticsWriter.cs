@@ -2,7 +2,7 @@ using BusinessRules.Antivirus.AntivirusScannerService;
 using Enterprise.Common;
 using Enterprise.Scanning.Antivirus;
 using Enterprise.Statistics;
-using ExchangeIntegration.Mailbox.Scanner;
+using Mailbox.Scanner;
 using InterceptorContext;
 
 namespace BusinessRules.Antivirus.OnScanActions

@@ -4,7 +4,8 @@ using BusinessRules.Antivirus.AntivirusScannerService;
 using BusinessRules.Antivirus.Notification;
 using Enterprise.Common;
 using Enterprise.Common.Interop;
-using ExchangeIntegration.Mailbox.Scanner;
+using Enterprise.Common.IO;
+using Mailbox.Scanner;
 using Enterprise.Notifications.Providers;
 using Enterprise.Notifications;
 using BusinessRules.Scanning;
@@ -45,8 +46,8 @@ namespace BusinessRules.Antivirus.OnScanActions
                                              {VirusName, () => messageScanContext.ScanResult.GetFoundViruses()}
                                         });
 
-            // Row parts are treated as the body; every other part type gets the attachment notice.
-            IVsapiMessageContentFactory contentFactory = message.PartType == MessagePartType.Row
+            // The body gets the body notice; every other part type gets the attachment notice.
+            IVsapiMessageContentFactory contentFactory = message.PartType == MessagePartType.MessageBody
                                                           ? GetBodyContentFactory()
                                                           : GetAttachmentContentFactory();
 

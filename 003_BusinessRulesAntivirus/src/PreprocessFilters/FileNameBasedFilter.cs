@@ -11,12 +11,12 @@ namespace BusinessRules.Antivirus.PreprocessFilters
     public class FileNameBasedFilter : PreprocessFilter<VsapiMessage>
     {
         /// <summary>
-        /// Only file parts are checked against the excluded names; other message parts are never
+        /// Only attachment parts are checked against the excluded names; other message parts are never
         /// skipped by this filter.
         /// </summary>
         protected override bool MustMessageBeSkipped(VsapiMessage message)
         {
-            return message.PartType == MessagePartType.File && AntivirusSettings.ShouldFileBeExcluded(message.FileName);
+            return message.PartType == MessagePartType.MessageAttachment && AntivirusSettings.ShouldFileBeExcluded(message.FileName);
         }
 
         public AntivirusSettings AntivirusSettings { get; set; }

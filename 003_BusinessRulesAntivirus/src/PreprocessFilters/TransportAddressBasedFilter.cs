@@ -44,7 +44,7 @@ namespace BusinessRules.Antivirus.PreprocessFilters
             return AntivirusSettings.ExcludedEmailAddressesSettings.Enabled == false 
                 ? new Regex[0]
                 : from addressMask in AntivirusSettings.ExcludedEmailAddressesSettings.List
-                  select WildcardPatternFactory.Create(addressMask.Email, WildcardPatternMatching.CaseInsensitive);
+                  select WildcardPatternFactory.Create(addressMask.Email, WildcardPatternMatching.IgnoreCase);
         }
 
         /// <summary>

@@ -37,7 +37,7 @@ namespace BusinessRules.Antivirus.PreprocessFilters
 
             if (skipThisMessage)
             {
-                _reactiveTestsLogger.Write(Scanning.MessageFilterEvents.MessageSkipped);
+                _reactiveTestsLogger.Write(Scanning.MessageFilterEvents.WhiteListSkipped);
                 _logger.WriteInformation(
                 $"The message with {(String.IsNullOrEmpty(message.Subject) ? "no subject" : "subject '" + message.Subject + "'")} was skipped " +
                 $"because its recipient is in the whitelist."

@@ -1,4 +1,5 @@
 using BusinessRules.Antivirus.AntivirusScannerService;
+using EngineEvents = BusinessRules.Antivirus.AntivirusScannerService.EngineEvents;
 using Enterprise.Common;
 using Enterprise.Common.Logging;
 using InterceptorContext;

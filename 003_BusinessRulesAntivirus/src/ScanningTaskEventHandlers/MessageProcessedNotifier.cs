@@ -1,5 +1,5 @@
 using Enterprise.Common;
-using BusinessRules.Antivirus.Settings;
+using BusinessRules.Antivirus.AntivirusScannerService;
 using Enterprise.Scanning.Antivirus;
 using InterceptorContext;
 
@@ -11,7 +11,7 @@ namespace BusinessRules.Antivirus.ScanningTaskEventHandlers
         /// Does nothing when a message is processed; the handler can be subscribed without side
         /// effects.
         /// </summary>
-        public void OnMessageProcessed(DataEventArgs<IAntivirusMessageScanContext<IMessage, AntivirusCumulativeScanResult>> context)
+        public void OnMessageProcessed(DataEventArgs<IAntivirusMessageScanContext<IMessage, AntivirusScannerResult>> context)
         {
         }
     }

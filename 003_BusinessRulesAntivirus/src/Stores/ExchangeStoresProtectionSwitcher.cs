@@ -9,7 +9,6 @@ using Enterprise.Configuration.UpdateNotifications;
 using Enterprise.ObjectStore;
 using Enterprise.Scanning.Antivirus;
 using ClusterAwareness.Interfaces;
-using BusinessRules.Antivirus.TaskExecutionEventHandlers;
 using Common.Registry;
 
 namespace BusinessRules.Antivirus.Stores

@@ -1,4 +1,4 @@
-namespace SynoRio.Scanning
+namespace BusinessRules.Scanning
 {
 	/// <summary>
 	/// Represents a task handler.

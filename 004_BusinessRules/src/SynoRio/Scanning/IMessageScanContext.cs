@@ -1,7 +1,7 @@
 using Enterprise.ObjectStore;
 using InterceptorContext;
 
-namespace SynoRio.Scanning
+namespace BusinessRules.Scanning
 {
 	/// <summary>
 	/// The out variance lets a context typed with derived message and result types be used where

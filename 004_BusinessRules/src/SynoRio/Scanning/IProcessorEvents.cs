@@ -1,6 +1,6 @@
 using System;
 
-namespace SynoRio.Scanning
+namespace BusinessRules.Scanning
 {
 	/// <summary>
 	/// Gives an oportunity to get the recorded events

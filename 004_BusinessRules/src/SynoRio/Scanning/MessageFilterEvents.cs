@@ -1,6 +1,6 @@
 using Enterprise.Common.Logging;
 
-namespace SynoRio.Scanning
+namespace BusinessRules.Scanning
 {
 	/// <summary>
 	/// Message protection processing events to log.

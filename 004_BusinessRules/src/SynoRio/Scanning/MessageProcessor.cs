@@ -5,7 +5,7 @@ using Enterprise.Common;
 using Enterprise.Common.Logging;
 using Enterprise.Common.XmlSerialization;
 
-namespace SynoRio.Scanning
+namespace BusinessRules.Scanning
 {
 	/// <summary>
 	/// Base processor class for different transport types.

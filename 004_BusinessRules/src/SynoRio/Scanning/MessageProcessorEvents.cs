@@ -1,6 +1,6 @@
 using Enterprise.Common.Logging;
 
-namespace SynoRio.Scanning
+namespace BusinessRules.Scanning
 {
 	/// <summary>
 	/// Types of message processing events.

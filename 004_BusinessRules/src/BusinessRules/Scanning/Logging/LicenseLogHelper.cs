@@ -5,7 +5,6 @@ using Enterprise.Common.Licensing;
 using Enterprise.Common.Localizing;
 using Enterprise.Common.Logging;
 using Enterprise.Licensing;
-using Resources.Strings;
 
 namespace BusinessRules.Scanning.Logging
 {

@@ -1,7 +1,7 @@
 using System;
 using InterceptorContext;
 
-namespace SynoRio.Scanning.Logging
+namespace BusinessRules.Scanning.Logging
 {
 	public interface IScanningLogger<in TMessage, in TScanResult> where TMessage : IMessage
 	{

@@ -1,4 +1,4 @@
-namespace SynoRio.Scanning.Logging
+namespace BusinessRules.Scanning.Logging
 {
 	/// <summary>
 	/// Scanning logging events.

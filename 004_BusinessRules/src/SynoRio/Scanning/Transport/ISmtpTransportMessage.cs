@@ -1,4 +1,4 @@
-namespace SynoRio.Scanning.Transport
+namespace BusinessRules.Scanning.Transport
 {
 	public interface ISmtpTransportMessage : ITransportMessage
 	{

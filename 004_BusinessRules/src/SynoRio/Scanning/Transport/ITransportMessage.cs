@@ -1,4 +1,4 @@
-namespace SynoRio.Scanning.Transport
+namespace BusinessRules.Scanning.Transport
 {
 	/// <summary>
 	/// Describes message containing for a specific transport.

@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
 
-namespace SynoRio.Scanning.Transport
+namespace BusinessRules.Scanning.Transport
 {
 	/// <summary>
 	/// Class represents message headers which are added\will be added to original message.

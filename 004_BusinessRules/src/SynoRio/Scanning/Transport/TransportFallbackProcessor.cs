@@ -1,4 +1,4 @@
-namespace SynoRio.Scanning.Transport
+namespace BusinessRules.Scanning.Transport
 {
 	public class TransportFallbackProcessor<TMessage> : FallbackProcessor<TMessage> where TMessage : ITransportMessage, new()
 	{

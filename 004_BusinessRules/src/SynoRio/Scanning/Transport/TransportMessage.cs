@@ -1,4 +1,4 @@
-namespace SynoRio.Scanning.Transport
+namespace BusinessRules.Scanning.Transport
 {
 	/// <summary>
 	/// Represents message to scan passed to scanning subsystem by message transport layer.

@@ -1,0 +1,10 @@
+namespace Enterprise.Common
+{
+    public static class BytesCalculator
+    {
+        public static long ConvertMegabytesToBytes(int megabytes)
+        {
+            return megabytes * 1024L * 1024L;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Enterprise.Configuration.ClientHolder.Helpers
+{
+    public enum ExchangeStoreType
+    {
+        Private,
+        Public
+    }
+}

@@ -1,0 +1,7 @@
+namespace Enterprise.Configuration.Subsets.Antivirus
+{
+    public interface IAntivirusGeneralSettings
+    {
+        bool ProtectionEnabled { get; }
+    }
+}

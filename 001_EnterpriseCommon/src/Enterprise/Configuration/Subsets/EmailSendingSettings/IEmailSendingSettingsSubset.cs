@@ -1,0 +1,7 @@
+namespace Enterprise.Configuration.Subsets.EmailSendingSettings
+{
+    public interface IEmailSendingSettingsSubset
+    {
+        string AdministratorEmailAddress { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Enterprise.Configuration.Subsets.Updates
+{
+    public interface IInstallationIdentitySubset
+    {
+        Guid InstallationIdentifier { get; }
+    }
+}

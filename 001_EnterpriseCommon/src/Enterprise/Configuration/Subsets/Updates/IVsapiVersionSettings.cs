@@ -1,0 +1,10 @@
+namespace Enterprise.Configuration.Subsets.Updates
+{
+    /// <summary>
+    /// The version of the bases the VSAPI scanner works with.
+    /// </summary>
+    public interface IVsapiVersionSettings
+    {
+        string Version { get; }
+    }
+}

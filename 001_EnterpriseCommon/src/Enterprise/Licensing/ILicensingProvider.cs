@@ -1,0 +1,7 @@
+namespace Enterprise.Licensing
+{
+    public interface ILicensingProvider
+    {
+        LicensingStatusInfo GetLicensingStatusInfo();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Enterprise.Licensing
+{
+    public class LicenseKeyInfo
+    {
+        public string Number { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Enterprise.Common.Logging
+{
+    public interface IDisposableLogger : ILogger, IDisposable
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace ClusterAwareness.Interfaces
+{
+    public interface IExchangeServerInfo
+    {
+        string ExchangeServerName { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Configuration.SecurityForExchange.Antivirus
+{
+    public enum BackgroundScanningScheduleType
+    {
+        Disabled,
+        EveryDay,
+        SelectedDays,
+        Monthly
+    }
+}

@@ -1,0 +1,8 @@
+using Enterprise.Configuration.Subsets.Antivirus;
+
+namespace Configuration.SecurityForExchange.Antivirus
+{
+    public interface IMailboxAntivirusActionSettings : IAntivirusActionSettings
+    {
+    }
+}

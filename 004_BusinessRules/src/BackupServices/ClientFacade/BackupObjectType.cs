@@ -1,0 +1,8 @@
+namespace BackupServices.ClientFacade
+{
+    public enum BackupObjectType
+    {
+        Message,
+        Attachment
+    }
+}

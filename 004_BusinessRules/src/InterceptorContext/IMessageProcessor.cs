@@ -1,0 +1,9 @@
+namespace InterceptorContext
+{
+    public interface IMessageProcessor
+    {
+        PreprocessResult Preprocess(MessagePropertySet propertySet);
+
+        ProcessResult Process(MessageContext context);
+    }
+}

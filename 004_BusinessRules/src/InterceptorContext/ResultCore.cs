@@ -1,0 +1,8 @@
+namespace InterceptorContext
+{
+    public class ResultCore
+    {
+        public FilterAction Action { get; set; }
+        public MessagePropertySet ModifiedProperties { get; set; }
+    }
+}
