@@ -10,7 +10,7 @@ namespace Enterprise.Notifications.Providers
     public abstract class CommonInformationEntityProviderBase : EntityProviderBase
     {
         private const string ComputerName = "COMPUTER_NAME";
-        private const string DateTime = "DATE_TIME";
+        private const string CurrentDateTime = "DATE_TIME";
 
         protected CommonInformationEntityProviderBase(IEntityValueProvider baseProvider, IResourceProvider resourceProvider)
             : base(baseProvider)
@@ -18,7 +18,7 @@ namespace Enterprise.Notifications.Providers
             Guard.CheckNotNull(resourceProvider, "resourceProvider");
 
             RegisterGetProperty(ComputerName, () => Environment.MachineName);
-            RegisterGetProperty(DateTime, () => System.DateTime.Now.ToString());
+            RegisterGetProperty(CurrentDateTime, () => DateTime.Now.ToString());
         }
     }
 }
