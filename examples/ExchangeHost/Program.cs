@@ -12,6 +12,10 @@ namespace ExchangeHost
     {
         private static readonly Dictionary<string, Func<string[], int>> Commands = new Dictionary<string, Func<string[], int>>
         {
+            { "reload", ScannerCommands.Reload }, { "records", ScannerCommands.Records },
+            { "transport", TransportCommand.Run },
+            { "background-scan", BackgroundCommands.BackgroundScan },
+            { "protect-stores", BackgroundCommands.ProtectStores },
         };
 
         public static int Main(string[] args)

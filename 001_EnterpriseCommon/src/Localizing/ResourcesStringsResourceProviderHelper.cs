@@ -28,6 +28,34 @@ namespace Enterprise.Common.Localizing
         public static string GetString_PerformanceCounters_BasesCorruptedDescription(IResourceProvider resourceProvider) => Get(resourceProvider, "PerformanceCounters_BasesCorruptedDescription");
         public static string GetString_PerformanceCounters_AverageScanningTimeByAntivirusDescription(IResourceProvider resourceProvider) => Get(resourceProvider, "PerformanceCounters_AverageScanningTimeByAntivirusDescription");
         public static string GetString_PerformanceCounters_ActiveScanningThreadsByAntivirusDescription(IResourceProvider resourceProvider) => Get(resourceProvider, "PerformanceCounters_ActiveScanningThreadsByAntivirusDescription");
+        public static string GetString_Transport_StatusHeaderName(IResourceProvider resourceProvider) => Get(resourceProvider, "Transport_StatusHeaderName");
+        public static string GetString_Transport_VerdictHeaderName(IResourceProvider resourceProvider) => Get(resourceProvider, "Transport_VerdictHeaderName");
+        public static string GetString_Transport_ObjectDeletedSubjectPrefix(IResourceProvider resourceProvider) => Get(resourceProvider, "Transport_ObjectDeletedSubjectPrefix");
+        public static string GetString_Transport_ExceptionMessageFormat(IResourceProvider resourceProvider) => Get(resourceProvider, "Transport_ExceptionMessageFormat");
+        public static string GetString_Transport_BackupMessageFormat(IResourceProvider resourceProvider) => Get(resourceProvider, "Transport_BackupMessageFormat");
+        public static string GetString_Transport_MessageProcessedText(IResourceProvider resourceProvider) => Get(resourceProvider, "Transport_MessageProcessedText");
+        public static string GetString_AntivirusEngine_ErrorMessageFormat(IResourceProvider resourceProvider) => Get(resourceProvider, "AntivirusEngine_ErrorMessageFormat");
+        public static string GetString_AntivirusEngine_EventRaisedMessageFormat(IResourceProvider resourceProvider) => Get(resourceProvider, "AntivirusEngine_EventRaisedMessageFormat");
+        public static string GetString_Notification_AdministratorSubject(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_AdministratorSubject");
+        public static string GetString_Notification_AdministratorBody(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_AdministratorBody");
+        public static string GetString_Notification_SenderSubject(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_SenderSubject");
+        public static string GetString_Notification_SenderBody(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_SenderBody");
+        public static string GetString_Notification_RecipientSubject(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_RecipientSubject");
+        public static string GetString_Notification_RecipientBody(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_RecipientBody");
+        public static string GetString_Notification_InfectedItem(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_InfectedItem");
+        public static string GetString_Notification_SuspectedItem(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_SuspectedItem");
+        public static string GetString_Notification_CorruptedItem(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_CorruptedItem");
+        public static string GetString_Notification_ProtectedItem(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_ProtectedItem");
+        public static string GetString_Notification_DeletedItem(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_DeletedItem");
+        public static string GetString_Notification_CleanedItem(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_CleanedItem");
+        public static string GetString_Notification_ListBullet(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_ListBullet");
+        public static string GetString_Notification_QuarantinePositive(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_QuarantinePositive");
+        public static string GetString_Notification_QuarantineNegative(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_QuarantineNegative");
+        public static string GetString_Notification_Block(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_Block");
+        public static string GetString_Notification_Delete(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_Delete");
+        public static string GetString_Notification_Pass(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_Pass");
+        public static string GetString_Notification_DeletedObjectList(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_DeletedObjectList");
+        public static string GetString_Notification_CleanedObjectList(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_CleanedObjectList");
 
         private static string Get(IResourceProvider resourceProvider, string id)
         {

@@ -7,16 +7,20 @@ namespace Enterprise.Common.Mailing
 {
     /// <summary>
     /// Sends e-mail through System.Net.Mail. The server setting is a host name (optionally "host:port")
-    /// or the path of a pickup folder, into which each message is written as an .eml file.
+    /// or the path of a pickup folder, into which each message is written as an .eml file. A message
+    /// without a sender goes out from the sender address setting.
     /// </summary>
     public sealed class SmtpEmailSender : IEmailSender
     {
         private readonly string _server;
+        private readonly string _senderAddress;
 
-        public SmtpEmailSender(string server)
+        public SmtpEmailSender(string server, string senderAddress)
         {
             Guard.CheckNotEmpty(server, "server");
+            Guard.CheckNotEmpty(senderAddress, "senderAddress");
             _server = server;
+            _senderAddress = senderAddress;
         }
 
         private bool IsPickupFolder
@@ -30,7 +34,7 @@ namespace Enterprise.Common.Mailing
             using (var mail = new MailMessage { Subject = message.Subject, Body = message.Body, IsBodyHtml = message.BodyType == EmailMessageBodyType.Html })
             using (var client = CreateClient())
             {
-                mail.From = new MailAddress(message.Sender);
+                mail.From = new MailAddress(string.IsNullOrEmpty(message.Sender) ? _senderAddress : message.Sender);
                 foreach (var recipient in message.ToRecipients)
                     mail.To.Add(recipient);
                 foreach (var recipient in message.CcRecipients)

@@ -21,9 +21,7 @@ namespace Common.Registry
         {
             Guard.CheckNotEmpty(serverName, "serverName");
 
-            string storeKey = string.Format(@"{0}\{1}\{2}-{3}", InformationStoreKey, serverName,
-                storeType == ExchangeStoreType.Public ? "Public" : "Private", storeGuid.ToString("D"));
-            using (RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(storeKey))
+            using (RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(GetStoreKey(storeGuid, storeType, serverName)))
             {
                 int newValue = enabled ? 1 : 0;
                 object oldValue = key.GetValue(VirusScanEnabled);
@@ -32,6 +30,23 @@ namespace Common.Registry
                 key.SetValue(VirusScanEnabled, newValue, RegistryValueKind.DWord);
                 return true;
             }
+        }
+
+        /// <summary>
+        /// The stored value, or null when the store has none.
+        /// </summary>
+        public static object GetVirusScanEnabledValue(Guid storeGuid, ExchangeStoreType storeType, string serverName)
+        {
+            Guard.CheckNotEmpty(serverName, "serverName");
+
+            using (RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(GetStoreKey(storeGuid, storeType, serverName)))
+                return key == null ? null : key.GetValue(VirusScanEnabled);
+        }
+
+        private static string GetStoreKey(Guid storeGuid, ExchangeStoreType storeType, string serverName)
+        {
+            return string.Format(@"{0}\{1}\{2}-{3}", InformationStoreKey, serverName,
+                storeType == ExchangeStoreType.Public ? "Public" : "Private", storeGuid.ToString("D"));
         }
     }
 }
