@@ -5,6 +5,7 @@ namespace BusinessRules.Antivirus
     /// </summary>
     public enum AntivirusStatisticsElementSource
     {
-        Transport
+        Transport,
+        Mailbox
     }
 }

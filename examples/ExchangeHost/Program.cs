@@ -14,6 +14,7 @@ namespace ExchangeHost
         {
             { "reload", ScannerCommands.Reload }, { "records", ScannerCommands.Records },
             { "transport", TransportCommand.Run },
+            { "mailbox", MailboxCommand.Run },
             { "background-scan", BackgroundCommands.BackgroundScan },
             { "protect-stores", BackgroundCommands.ProtectStores },
         };

@@ -56,6 +56,14 @@ namespace Enterprise.Common.Localizing
         public static string GetString_Notification_Pass(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_Pass");
         public static string GetString_Notification_DeletedObjectList(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_DeletedObjectList");
         public static string GetString_Notification_CleanedObjectList(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_CleanedObjectList");
+        public static string GetString_Mailbox_ExceptionMessageFormat(IResourceProvider resourceProvider) => Get(resourceProvider, "Mailbox_ExceptionMessageFormat");
+        public static string GetString_Mailbox_MessageProcessedText(IResourceProvider resourceProvider) => Get(resourceProvider, "Mailbox_MessageProcessedText");
+        public static string GetString_Mailbox_BackupMessageFormat(IResourceProvider resourceProvider) => Get(resourceProvider, "Mailbox_BackupMessageFormat");
+        public static string GetString_Mailbox_BodyDeletedContent(IResourceProvider resourceProvider) => Get(resourceProvider, "Mailbox_BodyDeletedContent");
+        public static string GetString_Mailbox_AttachmentDeletedContent(IResourceProvider resourceProvider) => Get(resourceProvider, "Mailbox_AttachmentDeletedContent");
+        public static string GetString_Mailbox_AttachmentDeletedName(IResourceProvider resourceProvider) => Get(resourceProvider, "Mailbox_AttachmentDeletedName");
+        public static string GetString_Notification_MailboxAdministratorBody(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_MailboxAdministratorBody");
+        public static string GetString_Notification_MailboxRecipientBody(IResourceProvider resourceProvider) => Get(resourceProvider, "Notification_MailboxRecipientBody");
 
         private static string Get(IResourceProvider resourceProvider, string id)
         {

@@ -145,7 +145,7 @@ namespace Security.Tests.Background
                     SetVirusScanValue(VsapiRegistry.ReloadNow, 0);
                     SetVirusScanValue(AgeLimit, 0L);
                     configuration.Save(new Schedule { Type = BackgroundScanningScheduleType.EveryDay,
-                        StartTime = TimeSpan.FromTicks((DateTime.Now.TimeOfDay.Ticks + TimeSpan.TicksPerSecond) % TimeSpan.TicksPerDay) });
+                        StartTime = TimeSpan.FromTicks((DateTime.Now.TimeOfDay.Ticks + 2 * TimeSpan.TicksPerSecond) % TimeSpan.TicksPerDay) });
                     WaitFor(() => Equals(VirusScanValue(VsapiRegistry.BackgroundScanning), 1) && Equals(VirusScanValue(VsapiRegistry.ReloadNow), 1));
                     Assert.InRange(DateTime.FromFileTime((long)VirusScanValue(AgeLimit)), DateTime.Now.AddDays(-7).AddMinutes(-1), DateTime.Now.AddDays(-7));
                     Thread.Sleep(300);
@@ -223,8 +223,8 @@ namespace Security.Tests.Background
 
                 configuration.Set<IStoragesSubset, IEnumerable<IExchangeStore>>(s => s.Stores, new[] { mailbox, publicStore });
                 configuration.Save(configuration.Load<IStoragesSubset>());
-                states.StoreStates[publicStore.StoreGuid] = false;
                 SetVirusScanValue(VsapiRegistry.ReloadNow, 0);
+                states.StoreStates[publicStore.StoreGuid] = false;
                 configuration.Save(states);
                 Assert.Equal(0, StoreValue(publicStore));
                 Assert.Equal(1, VirusScanValue(VsapiRegistry.ReloadNow));

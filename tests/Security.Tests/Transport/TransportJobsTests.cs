@@ -242,7 +242,7 @@ namespace Security.Tests.Transport
             }
         }
 
-        private sealed class Log : ILogger
+        internal sealed class Log : ILogger
         {
             public readonly List<string> Entries = new List<string>();
 
@@ -252,7 +252,7 @@ namespace Security.Tests.Transport
             }
         }
 
-        private sealed class Mails : IEmailSender
+        internal sealed class Mails : IEmailSender
         {
             public readonly List<IEmailMessage> Sent = new List<IEmailMessage>();
 

@@ -137,6 +137,7 @@ namespace Enterprise.Scheduling
         {
             private readonly string _taskId;
             private readonly ITask _task;
+            private readonly object _lock = new object();
             private Thread _thread;
             private bool _isStopped;
 
@@ -148,7 +149,7 @@ namespace Enterprise.Scheduling
 
             public void Run(TaskStartReason taskStartReason)
             {
-                lock (this)
+                lock (_lock)
                 {
                     if (_isStopped)
                         throw new ObjectDisposedException(typeof(TaskManager).Name);
@@ -162,7 +163,7 @@ namespace Enterprise.Scheduling
             public void Stop()
             {
                 Thread thread;
-                lock (this)
+                lock (_lock)
                 {
                     _isStopped = true;
                     thread = _thread;

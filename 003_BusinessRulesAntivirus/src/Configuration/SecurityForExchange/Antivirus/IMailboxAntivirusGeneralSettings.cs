@@ -4,5 +4,6 @@ namespace Configuration.SecurityForExchange.Antivirus
 {
     public interface IMailboxAntivirusGeneralSettings : IAntivirusGeneralSettings
     {
+        int TimeoutInSeconds { get; }
     }
 }
