@@ -67,9 +67,9 @@ namespace Security.Tests.Logging
 
             _clock.Now = _clock.Now.AddMinutes(2);
             Trace(listener, "past interval");
+            WaitFor(() => File.Exists(PathOf("svc[1].log.zip")) && !File.Exists(PathOf("svc[1].log")) && !File.Exists(PathOf("svc.log.zip")));
             listener.Dispose();
 
-            WaitFor(() => File.Exists(PathOf("svc[1].log.zip")) && !File.Exists(PathOf("svc[1].log")) && !File.Exists(PathOf("svc.log.zip")));
             Assert.Equal(new[] { "svc[1].log.zip", "svc[2].log" }, Directory.GetFiles(_dir).Select(Path.GetFileName).OrderBy(n => n));
             Assert.Equal(new[] { "HEADER", "past interval" }, Lines("svc[2].log"));
         }
