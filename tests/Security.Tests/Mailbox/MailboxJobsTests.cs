@@ -5,13 +5,10 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using BusinessRules.Antivirus;
-using BusinessRules.Antivirus.AntivirusScannerService;
 using BusinessRules.Scanning;
-using BusinessRules.Scanning.Logging;
 using Configuration.SecurityForExchange.Antivirus;
 using Configuration.SecurityForExchange.Notifications;
 using Configuration.SecurityForExchange.ScanExcludedItem;
-using Enterprise.Common.Logging;
 using Enterprise.Common.XmlSerialization;
 using Enterprise.Configuration.Subsets.Antivirus;
 using Enterprise.Configuration.Subsets.EmailSendingSettings;
@@ -63,18 +60,7 @@ namespace Security.Tests.Mailbox
 
         private Start CreateStart()
         {
-            var environment = new ExchangeServerEnvironment();
-            var signatures = Path.Combine(_folder, "signatures.txt");
-            File.WriteAllText(signatures, "Test.Virus.A=TEST-VIRUS-SIGNATURE-A\nTest.Virus.B=TEST-VIRUS-SIGNATURE-B\n");
-            return new Start(new AntivirusProcessorServices
-            {
-                ConfigurationManager = _config, ObjectStore = _store, LicensingProvider = new UnlicensedLicensingProvider(),
-                ScannerServicePool = AntivirusScannerServicePoolFactory.Create(_store, new AntivirusEngine(signatures),
-                    new ComponentLogger<ScanningLoggerEvents>(_log, "Scanner"), _config.Load<IAntivirusExclusionSettings3>()),
-                BackupObjectInserter = new FolderBackupStorage(Path.Combine(_folder, "backup")), EmailSender = _mails,
-                Logger = _log, EventLogger = new Log(), StatisticsDataSink = _statistics, ServerEnvironment = environment, ServerIdentityProvider = environment,
-                ScanningCsvLogger = new CsvFileDataLogger<ScanningLoggerMessage>(Path.Combine(_folder, "scanning.csv"))
-            });
+            return new Start(Transport.TransportJobsTests.CreateServices(_folder, _config, _store, _log, new Log(), _mails, _statistics));
         }
 
         private static VsapiMessage Part(string fileName = "file.zip", MessagePartType type = MessagePartType.MessageAttachment,

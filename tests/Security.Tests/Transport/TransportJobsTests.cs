@@ -68,18 +68,27 @@ namespace Security.Tests.Transport
 
         private Start CreateStart()
         {
+            return new Start(CreateServices(_folder, _config, _store, _log, _eventLog, _mails, _statistics));
+        }
+
+        /// <summary>
+        /// The host's services over the stand-ins, as a start is given them; also used by the mailbox tests.
+        /// </summary>
+        internal static AntivirusProcessorServices CreateServices(string folder, InMemoryConfigurationService config, FileObjectStore store,
+            Log log, Log eventLog, Mails mails, AggregatingComponentDataSink statistics)
+        {
             var environment = new ExchangeServerEnvironment();
-            var signatures = Path.Combine(_folder, "signatures.txt");
+            var signatures = Path.Combine(folder, "signatures.txt");
             File.WriteAllText(signatures, "Test.Virus.A=TEST-VIRUS-SIGNATURE-A\nTest.Virus.B=TEST-VIRUS-SIGNATURE-B\n");
-            return new Start(new AntivirusProcessorServices
+            return new AntivirusProcessorServices
             {
-                ConfigurationManager = _config, ObjectStore = _store, LicensingProvider = new UnlicensedLicensingProvider(),
-                ScannerServicePool = AntivirusScannerServicePoolFactory.Create(_store, new AntivirusEngine(signatures),
-                    new ComponentLogger<ScanningLoggerEvents>(_log, "Scanner"), _config.Load<IAntivirusExclusionSettings3>()),
-                BackupObjectInserter = new FolderBackupStorage(Path.Combine(_folder, "backup")), EmailSender = _mails,
-                Logger = _log, EventLogger = _eventLog, StatisticsDataSink = _statistics, ServerEnvironment = environment, ServerIdentityProvider = environment,
-                ScanningCsvLogger = new CsvFileDataLogger<ScanningLoggerMessage>(Path.Combine(_folder, "scanning.csv"))
-            });
+                ConfigurationManager = config, ObjectStore = store, LicensingProvider = new UnlicensedLicensingProvider(),
+                ScannerServicePool = AntivirusScannerServicePoolFactory.Create(store, new AntivirusEngine(signatures),
+                    new ComponentLogger<ScanningLoggerEvents>(log, "Scanner"), config.Load<IAntivirusExclusionSettings3>()),
+                BackupObjectInserter = new FolderBackupStorage(Path.Combine(folder, "backup")), EmailSender = mails,
+                Logger = log, EventLogger = eventLog, StatisticsDataSink = statistics, ServerEnvironment = environment, ServerIdentityProvider = environment,
+                ScanningCsvLogger = new CsvFileDataLogger<ScanningLoggerMessage>(Path.Combine(folder, "scanning.csv"))
+            };
         }
 
         private static AntivirusTransportMessage Message(string recipients = "r1@x.com; r2@x.com", uint stamp = 0)
