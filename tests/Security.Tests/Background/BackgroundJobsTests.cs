@@ -104,7 +104,7 @@ namespace Security.Tests.Background
         }
 
         private static BackgroundScanningAndStoresProtection Start(InMemoryConfigurationService configuration,
-                                                                   DelayedJobExecuter executer)
+                                                                   IDelayedJobExecuter executer)
         {
             return new BackgroundScanningAndStoresProtection(configuration, configuration, new ExchangeServerContext(Server),
                                                              executer, new CurrentTimeProvider(), TimeSpan.FromMilliseconds(200));
@@ -214,8 +214,8 @@ namespace Security.Tests.Background
             var states = configuration.Load<IGlobalExchangeStoreStates>();
             states.StoreStates.Add(Guid.NewGuid(), false);
             SetVirusScanValue(VsapiRegistry.ReloadNow, 0);
-            using (var executer = new DelayedJobExecuter())
-            using (Start(configuration, executer))
+            var timer = new ManualTimer();
+            using (Start(configuration, timer))
             {
                 Assert.Equal(new[] { mailbox.StoreGuid }, states.StoreStates.Keys);
                 Assert.Equal(1, StoreValue(mailbox));
@@ -234,7 +234,22 @@ namespace Security.Tests.Background
                 Assert.Equal(0, VirusScanValue(VsapiRegistry.ReloadNow));
 
                 ExchangeStoreRegistryUtils.TrySetVirusScanEnabledValue(mailbox.StoreGuid, mailbox.StoreType, Server, false);
-                WaitFor(() => Equals(StoreValue(mailbox), 1));
+                timer.Due();
+                Assert.Equal(1, StoreValue(mailbox));
+            }
+        }
+
+        /// <summary>
+        /// The resynchronization timer, fired by the test, so no pass runs between a test's steps.
+        /// </summary>
+        private sealed class ManualTimer : IDelayedJobExecuter
+        {
+            public Action Due;
+
+            public ICancelableDelayedJob AddDelayedJob(TimeSpan delay, Action action)
+            {
+                Due = action;
+                return null;
             }
         }
 

@@ -5,10 +5,10 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
-using System.Threading;
 using Enterprise.Common;
 using Enterprise.Common.Logging;
 using Enterprise.Common.Mailing;
+using Enterprise.Common.Threading;
 using Enterprise.Common.Utilities;
 using Enterprise.Configuration.Subsets.Logging;
 using Enterprise.Logging;
@@ -50,15 +50,19 @@ namespace Security.Tests.Logging
         [Fact]
         public void IntervalRollingFile_RollsOnSizeAndInterval_ArchivesClosedFiles_AndDeletesOldestPastCountLimit()
         {
-            var listener = new IntervalRollingFileTraceListener(new IntervalFileRollingLoggerConfiguration
+            var configuration = new IntervalFileRollingLoggerConfiguration
                 {
                     LogPath = _dir, NamingPattern = "svc", LogExtension = ".log", MatchPattern = "svc*", Autoflush = true,
                     FileSizeLimitInKb = 1, RollInterval = RollInterval.Minute, ArchiveEnabled = true, TotalFileCountLimit = 1
-                }, "HEADER", new Fmt(e => e.Message), _clock, new PathInfoProvider());
+                };
+            // The listener's own parts, but each archive job runs at once: on a thread pool, the count cleanup
+            // of the next roll could pick and delete the closed log before its archive job had read it.
+            var listener = new IntervalRollingFileTraceListener(configuration.MakeRollingLoggerConfiguration(), "HEADER", new Fmt(e => e.Message),
+                new InlineJobs(), new IntervalFileRoller(configuration.MakeFileRollerConfiguration(), _clock, new PathInfoProvider()));
 
             Trace(listener, new string('x', 2000));
             Trace(listener, "past size");
-            WaitFor(() => File.Exists(PathOf("svc.log.zip")) && !File.Exists(PathOf("svc.log")));
+            Assert.Equal(new[] { "svc.log.zip", "svc[1].log" }, Directory.GetFiles(_dir).Select(Path.GetFileName).OrderBy(n => n));
             var zip = File.ReadAllBytes(PathOf("svc.log.zip"));
             int nameLength = BitConverter.ToInt16(zip, 26), dataStart = 30 + nameLength + BitConverter.ToInt16(zip, 28);
             Assert.Equal("svc.log", Encoding.ASCII.GetString(zip, 30, nameLength));
@@ -67,7 +71,6 @@ namespace Security.Tests.Logging
 
             _clock.Now = _clock.Now.AddMinutes(2);
             Trace(listener, "past interval");
-            WaitFor(() => File.Exists(PathOf("svc[1].log.zip")) && !File.Exists(PathOf("svc[1].log")) && !File.Exists(PathOf("svc.log.zip")));
             listener.Dispose();
 
             Assert.Equal(new[] { "svc[1].log.zip", "svc[2].log" }, Directory.GetFiles(_dir).Select(Path.GetFileName).OrderBy(n => n));
@@ -183,11 +186,10 @@ namespace Security.Tests.Logging
 
         private string[] Lines(string name) => File.ReadAllLines(PathOf(name));
 
-        private static void WaitFor(Func<bool> condition)
+        private sealed class InlineJobs : IJobExecuter
         {
-            for (var i = 0; i < 200 && !condition(); i++)
-                Thread.Sleep(50);
-            Assert.True(condition());
+            public void Add(Job job) => job();
+            public void Dispose() { }
         }
 
         private sealed class Clock : ICurrentTimeProvider
