@@ -12,7 +12,7 @@ namespace ExchangeHost
     {
         private static readonly Dictionary<string, Func<string[], int>> Commands = new Dictionary<string, Func<string[], int>>
         {
-            { "reload", ScannerCommands.Reload }, { "records", ScannerCommands.Records },
+            { "reload", ScannerCommands.Reload }, { "records", ScannerCommands.Records }, { "outproc", ScannerCommands.Outproc },
             { "transport", TransportCommand.Run },
             { "mailbox", MailboxCommand.Run },
             { "background-scan", BackgroundCommands.BackgroundScan },
