@@ -13,9 +13,13 @@ namespace Enterprise.Common
         {
             Guard.CheckNotNull(values, "values");
             if (!typeof(T).IsDefined(typeof(CompilerGeneratedAttribute), false))
+            {
                 return;
+            }
             foreach (var property in typeof(T).GetProperties())
+            {
                 Guard.CheckNotNull(property.GetValue(values, null), property.Name);
+            }
         }
 
         public static void CheckValuesNotNull(params object[] values)

@@ -43,6 +43,14 @@ namespace BusinessRules.Antivirus
         }
 
         /// <summary>
+        /// The VSAPI part's file name, for the log text and the CSV FileName column
+        /// </summary>
+        protected override string GetFileName(VsapiMessage message)
+        {
+            return message.FileName;
+        }
+
+        /// <summary>
         /// Computes a type of the message to log in
         /// </summary>
         /// <param name="scanningContext">Context of a scanned message</param>
@@ -51,7 +59,7 @@ namespace BusinessRules.Antivirus
         {
             AdvancedGuard.CheckValuesNotNull(new { scanningContext });
             // Only body and attachment parts are supported; any other part type throws
-            // NotSupportedException, so such a message cannot be logged.
+            // NotImplementedException, so such a message cannot be logged.
             switch (scanningContext.Message.PartType)
             {
                 case Mailbox.Scanner.MessagePartType.MessageBody:
@@ -59,7 +67,7 @@ namespace BusinessRules.Antivirus
                 case Mailbox.Scanner.MessagePartType.MessageAttachment:
                     return ScanningObjectType.Attachment;
                 default:
-                    throw new System.NotSupportedException();
+                    throw new System.NotImplementedException();
             }
         }
     }

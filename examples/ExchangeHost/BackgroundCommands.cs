@@ -127,9 +127,11 @@ namespace ExchangeHost
         private static void PrintStoreValues()
         {
             foreach (var store in Stores)
+            {
                 Console.WriteLine("  {0} store {1} ({2}) on {3}: VirusScanEnabled = {4}", store.Key, store.Value.StoreGuid, store.Value.StoreType,
                                   Environment.MachineName, ExchangeStoreRegistryUtils.GetVirusScanEnabledValue(store.Value.StoreGuid,
                                       store.Value.StoreType, Environment.MachineName) ?? "(none)");
+            }
             using (var key = Registry.LocalMachine.CreateSubKey(VsapiRegistry.VirusScanKey))
                 Console.WriteLine("  " + TakeReloadRequest(key));
         }

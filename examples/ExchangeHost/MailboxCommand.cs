@@ -50,7 +50,9 @@ namespace ExchangeHost
                 var preprocessed = start.Preprocess(properties);
                 Console.WriteLine("  preprocess: process needed: {0}, action: {1}", preprocessed.IsProcessNeeded ? "yes" : "no", preprocessed.ResultCore.Action);
                 if (!preprocessed.IsProcessNeeded)
+                {
                     continue;
+                }
                 Guid id;
                 using (var content = services.ObjectStore.CreateObject())
                 {
@@ -62,11 +64,15 @@ namespace ExchangeHost
                 var part = (VsapiMessage)processed.ResultCore.ModifiedProperties.ApplyTo(message, Xml);
                 var replaced = ReadAll(services, id);
                 if (!replaced.SequenceEqual(bytes))
+                {
                     Console.WriteLine("  replaced: file name '{0}', MIME type {1}, content: {2}", part.FileName, part.MimeType,
                         Encoding.GetEncoding(part.GetCodepage()).GetString(replaced));
+                }
             }
             foreach (var row in services.Statistics.GetRows<AntivirusStatisticsSchema>())
+            {
                 Console.WriteLine("statistics: {0}, verdict {1}, action {2}: {3} part(s), {4} bytes", row.Source, row.Verdict, row.Action, row.Count, row.Size);
+            }
             return 0;
         }
 

@@ -42,7 +42,9 @@ namespace ExchangeHost
                 Console.WriteLine("  preprocess: process needed: {0}, action: {1}", preprocessed.IsProcessNeeded ? "yes" : "no", preprocessed.ResultCore.Action);
                 PrintChanges(preprocessed.ResultCore);
                 if (!preprocessed.IsProcessNeeded)
+                {
                     continue;
+                }
                 using (var content = services.ObjectStore.CreateObject())
                 {
                     var bytes = File.ReadAllBytes(file);
@@ -53,7 +55,9 @@ namespace ExchangeHost
                 }
             }
             foreach (var row in services.Statistics.GetRows<AntivirusStatisticsSchema>())
+            {
                 Console.WriteLine("statistics: {0}, verdict {1}, action {2}: {3} message(s), {4} bytes", row.Source, row.Verdict, row.Action, row.Count, row.Size);
+            }
             return 0;
         }
 
@@ -67,9 +71,13 @@ namespace ExchangeHost
             foreach (var line in File.ReadLines(file, Encoding.UTF8).TakeWhile(line => line.Length > 0))
             {
                 if ((line[0] == ' ' || line[0] == '\t') && name != null)
+                {
                     headers[name] += " " + line.Trim();
+                }
                 else if (line.IndexOf(':') > 0)
+                {
                     headers[name = line.Substring(0, line.IndexOf(':')).Trim()] = line.Substring(line.IndexOf(':') + 1).Trim();
+                }
             }
             Func<string, string> header = key => headers.TryGetValue(key, out var value) ? value : null;
             return new AntivirusTransportMessage

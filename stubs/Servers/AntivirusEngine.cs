@@ -130,18 +130,26 @@ namespace Stubs.Servers
                 _stopwatch.Start();
                 _signatures = _engine._signatures;
                 if (_signatures == null)
+                {
                     throw new InvalidBasesException("The signature list " + _engine.SignaturesPath + " is missing or damaged");
+                }
                 if (!Enum.IsDefined(typeof(CleaningMode), _cleaningMode))
+                {
                     throw new AntivirusEngineException("Unknown cleaning mode " + _cleaningMode, InvalidArgumentErrorCode);
+                }
 
                 var content = new MemoryStream();
                 var buffer = new byte[81920];
                 _storeObject.Seek(0, SeekOrigin.Begin);
                 for (int read; (read = _storeObject.Read(buffer, 0, buffer.Length)) > 0;)
+                {
                     content.Write(buffer, 0, read);
+                }
                 ScanObject(ContentObjectName, content.ToArray(), 0);
                 if (_deleted)
+                {
                     _storeObject.SetSize(0);
+                }
 
                 return _infected ? ScanResult.Infected : _deleted ? ScanResult.NoVirus : _passwordProtected ? ScanResult.PasswordProtected
                     : _corrupted ? ScanResult.Corrupted : _failed ? ScanResult.Error : ScanResult.Ok;
@@ -150,15 +158,23 @@ namespace Stubs.Servers
             private void ScanObject(string name, byte[] content, int depth)
             {
                 if (Raise(ObjectScanningStarted, new ScanEventArgs(name)).ResponseType == ScanEventResponseType.SkipObject)
+                {
                     return;
+                }
                 var isZip = content.Length >= 4 && BitConverter.ToUInt32(content, 0) == 0x04034b50;
                 if (isZip && (_scanningMode & ScanningMode.HeuristicArchivesScanning) != 0 && depth >= _engine._maxDepth)
+                {
                     Raise(ScanDepthExceeded, new ScanEventArgs(name));
+                }
                 else if (isZip && (_scanningMode & ScanningMode.HeuristicArchivesScanning) != 0 && ScanZip(name, content, depth))
+                {
                     return;
+                }
                 SearchSignatures(name, content);
                 if (_stopwatch.Elapsed >= _timeOut)
+                {
                     throw new AntivirusEngineException("The scan took longer than its time-out " + _timeOut, TimeoutErrorCode);
+                }
             }
 
             /// <summary>
@@ -186,7 +202,9 @@ namespace Stubs.Servers
                     {
                         var entryName = depth == 0 ? entries[index].FullName : name + "/" + entries[index].FullName;
                         if (entries[index].Name.Length == 0)
+                        {
                             continue;
+                        }
                         if (index < encrypted.Count && encrypted[index])
                         {
                             _passwordProtected = true;
@@ -245,9 +263,13 @@ namespace Stubs.Servers
                 var flags = new List<bool>();
                 var end = zip.Length - 22;
                 while (end >= 0 && BitConverter.ToUInt32(zip, end) != 0x06054b50)
+                {
                     end--;
+                }
                 if (end < 0)
+                {
                     return flags;
+                }
                 var position = (int)BitConverter.ToUInt32(zip, end + 16);
                 for (int count = BitConverter.ToUInt16(zip, end + 10); count > 0 && position + 46 <= zip.Length; count--)
                 {
@@ -260,7 +282,9 @@ namespace Stubs.Servers
             private TArgs Raise<TArgs>(EventHandler<TArgs> handler, TArgs args) where TArgs : ScanEventArgs
             {
                 if (handler != null)
+                {
                     handler(this, args);
+                }
                 return args;
             }
         }

@@ -57,7 +57,9 @@ namespace Stubs.Servers
                     var buffer = new byte[81920];
                     int read;
                     while ((read = _content.Read(buffer, 0, buffer.Length)) > 0)
+                    {
                         file.Write(buffer, 0, read);
+                    }
                 }
                 File.WriteAllLines(path + ".txt", _properties.Select(property => property.Key + "=" + property.Value));
             }

@@ -26,7 +26,9 @@ namespace Stubs.Servers
             {
                 object subset;
                 if (!_subsets.TryGetValue(typeof(TSubset), out subset))
+                {
                     _subsets[typeof(TSubset)] = subset = new SubsetProxy(typeof(TSubset)).GetTransparentProxy();
+                }
                 return (TSubset)subset;
             }
         }
@@ -40,9 +42,13 @@ namespace Stubs.Servers
             var name = ((MemberExpression)property.Body).Member.Name;
             var proxy = RemotingServices.GetRealProxy(subset) as SubsetProxy;
             if (proxy != null)
+            {
                 proxy.Values[name] = value;
+            }
             else
+            {
                 typeof(TSubset).GetProperty(name).SetValue(subset, value, null);
+            }
             return this;
         }
 
@@ -54,7 +60,9 @@ namespace Stubs.Servers
             lock (_subsets)
             {
                 foreach (var type in types)
+                {
                     _subsets[type] = subset;
+                }
                 handlers = types.Where(_handlers.ContainsKey).SelectMany(type => _handlers[type]).ToList();
             }
             handlers.ForEach(handler => handler());
@@ -66,7 +74,9 @@ namespace Stubs.Servers
             {
                 List<Action> handlers;
                 if (!_handlers.TryGetValue(subsetType, out handlers))
+                {
                     _handlers[subsetType] = handlers = new List<Action>();
+                }
                 handlers.Add(handler);
             }
         }
@@ -104,11 +114,15 @@ namespace Stubs.Servers
                 {
                     object value;
                     if (!Values.TryGetValue(method.Name.Substring(4), out value) && method.ReturnType.IsValueType)
+                    {
                         value = Activator.CreateInstance(method.ReturnType);
+                    }
                     return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
                 }
                 if (method.Name == "GetType")
+                {
                     return new ReturnMessage(SubsetType, null, 0, call.LogicalCallContext, call);
+                }
                 return new ReturnMessage(new NotSupportedException(method.Name + " is not a property of " + SubsetType.Name), call);
             }
         }

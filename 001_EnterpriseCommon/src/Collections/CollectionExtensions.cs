@@ -9,7 +9,9 @@ namespace Enterprise.Common.Collections
             AdvancedGuard.CheckValuesNotNull(new { collection, items });
 
             foreach (var item in items)
+            {
                 collection.Add(item);
+            }
         }
 
         public static string JoinToString<T>(this IEnumerable<T> items, string separator)

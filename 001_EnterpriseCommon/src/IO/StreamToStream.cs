@@ -18,7 +18,9 @@ namespace Enterprise.Common.IO
             var buffer = new byte[BufferSize];
             int read;
             while ((read = source.Read(buffer, 0, buffer.Length)) > 0)
+            {
                 destination.Write(buffer, 0, read);
+            }
         }
     }
 }

@@ -37,7 +37,9 @@ namespace Enterprise.Common.Localizing
 
             string text;
             if (!_strings.TryGetValue(id, out text))
+            {
                 throw new KeyNotFoundException("No resource string " + id);
+            }
             return text;
         }
     }

@@ -31,7 +31,9 @@ namespace Enterprise.Common.Logging
             lock (Properties)
             {
                 if (!File.Exists(_filePath) || new FileInfo(_filePath).Length == 0)
+                {
                     File.AppendAllText(_filePath, ToRow(Properties.Select(property => property.Name)));
+                }
                 File.AppendAllText(_filePath, row);
             }
         }

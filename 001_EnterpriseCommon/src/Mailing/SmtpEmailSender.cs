@@ -36,11 +36,17 @@ namespace Enterprise.Common.Mailing
             {
                 mail.From = new MailAddress(string.IsNullOrEmpty(message.Sender) ? _senderAddress : message.Sender);
                 foreach (var recipient in message.ToRecipients)
+                {
                     mail.To.Add(recipient);
+                }
                 foreach (var recipient in message.CcRecipients)
+                {
                     mail.CC.Add(recipient);
+                }
                 foreach (var attachment in message.Attachments)
+                {
                     mail.Attachments.Add(new Attachment(new MemoryStream(attachment.GetContent()), attachment.Name));
+                }
                 client.Send(mail);
             }
         }
@@ -62,7 +68,9 @@ namespace Enterprise.Common.Mailing
         {
             Guard.CheckNotNull(mimeContent, "mimeContent");
             if (!IsPickupFolder)
+            {
                 throw new NotSupportedException("Raw MIME content can only be written to a pickup folder");
+            }
             File.WriteAllBytes(Path.Combine(_server, Guid.NewGuid() + ".eml"), mimeContent);
         }
 
@@ -91,7 +99,9 @@ namespace Enterprise.Common.Mailing
         {
             var task = Task.Factory.StartNew(_ => send(), state);
             if (callback != null)
+            {
                 task.ContinueWith(completed => callback(completed));
+            }
             return task;
         }
     }

@@ -12,7 +12,9 @@ namespace Enterprise.Common.Patterns
         public TResult Handle(TItem item)
         {
             if (!CanHandle(item))
+            {
                 throw new NotSupportedException(GetType().Name + " cannot handle " + item);
+            }
             return GuardedHandle(item);
         }
 

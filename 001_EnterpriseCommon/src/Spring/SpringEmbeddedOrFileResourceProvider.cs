@@ -49,10 +49,14 @@ namespace Enterprise.Common.Spring
             get
             {
                 if (File.Exists(_name))
+                {
                     return File.OpenRead(_name);
+                }
                 var assembly = FindAssembly();
                 if (assembly == null)
+                {
                     throw new FileNotFoundException("Neither a file nor an embedded resource is named " + _name, _name);
+                }
                 return assembly.GetManifestResourceStream(_name);
             }
         }
@@ -67,7 +71,9 @@ namespace Enterprise.Common.Spring
             var context = _defaultContext;
             var assemblies = AppDomain.CurrentDomain.GetAssemblies().Where(assembly => !assembly.IsDynamic);
             if (context != null)
+            {
                 assemblies = new[] { context.GetType().Assembly }.Concat(assemblies);
+            }
             return assemblies.FirstOrDefault(assembly => assembly.GetManifestResourceInfo(_name) != null);
         }
     }

@@ -20,7 +20,9 @@ namespace Enterprise.Common.Text
 			string expression = "^" + Regex.Escape(pattern).Replace(@"\*", ".*").Replace(@"\?", ".") + "$";
 			RegexOptions options = RegexOptions.Singleline | RegexOptions.CultureInvariant;
 			if (matching == WildcardPatternMatching.IgnoreCase)
+			{
 				options |= RegexOptions.IgnoreCase;
+			}
 			return new Regex(expression, options);
 		}
 	}

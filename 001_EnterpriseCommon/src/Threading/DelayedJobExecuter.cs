@@ -24,7 +24,9 @@ namespace Enterprise.Common.Threading
             lock (_jobs)
             {
                 if (_isDisposed)
+                {
                     throw new ObjectDisposedException(GetType().Name);
+                }
                 job.Start(delay < TimeSpan.Zero ? TimeSpan.Zero : delay);
                 _jobs.Add(job);
             }
@@ -69,13 +71,17 @@ namespace Enterprise.Common.Threading
             public void Cancel()
             {
                 if (_executer.Remove(this))
+                {
                     _timer.Dispose();
+                }
             }
 
             private void Execute()
             {
                 if (!_executer.Remove(this))
+                {
                     return;
+                }
                 _timer.Dispose();
                 try
                 {
@@ -85,7 +91,9 @@ namespace Enterprise.Common.Threading
                 {
                     _executer._exceptionHandlingStrategy.NotifyOnException(exception);
                     if (_executer._exceptionHandlingStrategy.ShouldRethrow(exception))
+                    {
                         throw;
+                    }
                 }
             }
         }

@@ -34,7 +34,9 @@ namespace Enterprise.Common.Threading
                     {
                         _strategy.NotifyOnException(exception);
                         if (_strategy.ShouldRethrow(exception))
+                        {
                             throw;
+                        }
                     }
                 });
         }

@@ -35,10 +35,14 @@ namespace Enterprise.Common.Threading
             lock (_lock)
             {
                 if (_disposed)
+                {
                     throw new ObjectDisposedException(GetType().Name);
+                }
                 _jobs.Enqueue(job);
                 if (_running)
+                {
                     return;
+                }
                 _running = true;
             }
             ThreadPool.QueueUserWorkItem(_ => RunNext());
@@ -50,9 +54,13 @@ namespace Enterprise.Common.Threading
             {
                 _disposed = true;
                 if (_cleanupBehaviour == JobExecuterCleanupBehaviour.ForgetTasksOnDispose)
+                {
                     _jobs.Clear();
+                }
                 while (_running)
+                {
                     Monitor.Wait(_lock);
+                }
             }
         }
 

@@ -18,7 +18,9 @@ namespace Enterprise.Common.Utilities
             foreach (var field in typeof(TOwn).GetFields(BindingFlags.Public | BindingFlags.Static))
             {
                 if (GetCodes<TOther>(field).Contains(value))
+                {
                     return (TOwn)field.GetValue(null);
+                }
             }
             throw new ArgumentOutOfRangeException("value", value, typeof(TOwn).Name + " has no value mapped from it");
         }

@@ -35,7 +35,9 @@ namespace Enterprise.Logging.Aggregation
         private static LogEntry Merge(LogEntry first, int count)
         {
             if (count == 1)
+            {
                 return first;
+            }
 
             return new LogEntry
                 {

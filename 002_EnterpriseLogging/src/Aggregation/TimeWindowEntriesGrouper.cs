@@ -48,9 +48,13 @@ namespace Enterprise.Logging.Aggregation
                 ProcessExpired(now);
                 var group = _groups.FirstOrDefault(candidate => candidate.Key == key);
                 if (group == null)
+                {
                     _groups.Add(new Group { Key = key, First = entry, Count = 1, Start = now });
+                }
                 else
+                {
                     group.Count++;
+                }
             }
         }
 

@@ -45,7 +45,9 @@ namespace InterceptorContext
             {
                 string xml;
                 if (_properties.TryGetValue(property.Name, out xml))
+                {
                     property.SetValue(message, Deserialize(property.PropertyType, xml, xmlSerializerProvider), null);
+                }
             }
             return message;
         }
@@ -68,7 +70,9 @@ namespace InterceptorContext
                     : property.GetValue(newMessage, null);
                 var current = Serialize(property.PropertyType, property.GetValue(message, null), xmlSerializerProvider);
                 if (current != Serialize(property.PropertyType, original, xmlSerializerProvider))
+                {
                     changed.Add(property.Name, current);
+                }
             }
             return new MessagePropertySet(changed);
         }

@@ -34,7 +34,9 @@ namespace Microsoft.Practices.EnterpriseLibrary.Logging
             Severity = severity;
             Title = title;
             if (properties != null)
+            {
                 ExtendedProperties = properties;
+            }
         }
 
         public string Message { get; set; }
@@ -64,7 +66,9 @@ namespace Microsoft.Practices.EnterpriseLibrary.Logging
         public void Write(LogEntry log)
         {
             if (log == null)
+            {
                 throw new ArgumentNullException("log");
+            }
             var listeners = log.Categories
                 .SelectMany(category => _categorySources.TryGetValue(category, out var found) ? found : new TraceListener[0])
                 .Concat(_allEventsListeners)
@@ -75,7 +79,9 @@ namespace Microsoft.Practices.EnterpriseLibrary.Logging
                 {
                     listener.TraceData(new TraceEventCache(), log.Categories.FirstOrDefault(), log.Severity, log.EventId, log);
                     if (Trace.AutoFlush)
+                    {
                         listener.Flush();
+                    }
                 }
             }
         }
@@ -83,7 +89,9 @@ namespace Microsoft.Practices.EnterpriseLibrary.Logging
         public void Dispose()
         {
             foreach (var listener in _categorySources.Values.SelectMany(found => found).Concat(_allEventsListeners).Distinct())
+            {
                 listener.Dispose();
+            }
         }
     }
 }
@@ -109,7 +117,9 @@ namespace Microsoft.Practices.EnterpriseLibrary.Logging.Instrumentation
         {
             var handler = TraceListenerEntryWritten;
             if (handler != null)
+            {
                 handler(this, EventArgs.Empty);
+            }
         }
     }
 }
@@ -162,14 +172,22 @@ namespace Microsoft.Practices.EnterpriseLibrary.Logging.TraceListeners
         public override void TraceData(TraceEventCache eventCache, string source, TraceEventType eventType, int id, object data)
         {
             if (Filter != null && !Filter.ShouldTrace(eventCache, source, eventType, id, null, null, data, null))
+            {
                 return;
+            }
             var entry = data as LogEntry;
             if (entry != null && Formatter != null)
+            {
                 WriteLine(Formatter.Format(entry));
+            }
             else if (entry != null)
+            {
                 WriteLine(entry.Message);
+            }
             else
+            {
                 base.TraceData(eventCache, source, eventType, id, data);
+            }
         }
     }
 
@@ -201,7 +219,9 @@ namespace Microsoft.Practices.EnterpriseLibrary.Logging.TraceListeners
             {
                 base.Write(buffer);
                 if (buffer != null)
+                {
                     Tally += Encoding.GetByteCount(buffer);
+                }
             }
 
             public override void Write(char[] buffer, int index, int count)
@@ -214,7 +234,9 @@ namespace Microsoft.Practices.EnterpriseLibrary.Logging.TraceListeners
             {
                 base.Write(value);
                 if (value != null)
+                {
                     Tally += Encoding.GetByteCount(value);
+                }
             }
 
             /// <summary>

@@ -30,7 +30,9 @@ namespace Spring.Core.IO
         public static void RegisterResourceHandler(string protocol, Type handlerType)
         {
             if (!typeof(IResource).IsAssignableFrom(handlerType))
+            {
                 throw new ArgumentException(handlerType + " is not an IResource", "handlerType");
+            }
             lock (Handlers)
                 Handlers[protocol] = handlerType;
         }
@@ -48,7 +50,9 @@ namespace Spring.Core.IO
             Type handlerType;
             lock (Handlers)
                 if (protocol == null || !Handlers.TryGetValue(protocol, out handlerType))
+                {
                     throw new ArgumentException("No resource handler is registered for the location " + location);
+                }
             return (IResource)Activator.CreateInstance(handlerType, location);
         }
     }
@@ -90,7 +94,9 @@ namespace Spring.Context.Support
             ParentContext = parentContext;
             _configurationLocations = configurationLocations ?? new string[0];
             if (refresh)
+            {
                 Refresh();
+            }
         }
 
         public string Name { get; private set; }
@@ -106,7 +112,9 @@ namespace Spring.Context.Support
             {
                 var resource = ResourceHandlerRegistry.GetResource(location);
                 if (!resource.Exists)
+                {
                     throw new ApplicationContextException("The configuration location " + resource.Description + " does not exist");
+                }
                 var document = new XmlDocument();
                 try
                 {

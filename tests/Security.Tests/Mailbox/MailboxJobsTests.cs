@@ -156,8 +156,9 @@ namespace Security.Tests.Mailbox
             Assert.Contains("Type=Attachment", backup);
             Assert.Equal(new[] { "Mailbox NoVirus Pass 2", "Mailbox Infected Delete 1" },
                 _statistics.GetRows<AntivirusStatisticsSchema>().Select(r => string.Join(" ", r.Source, r.Verdict, r.Action, r.Count)));
-            Assert.Equal(new[] { "Attachment NoVirus Pass", "Body NoVirus Pass", "Attachment Infected Delete" },
-                File.ReadAllLines(Path.Combine(_folder, "scanning.csv")).Skip(1).Select(line => line.Split(',')).Select(c => string.Join(" ", c[6], c[11], c[12])));
+            Assert.Equal(new[] { "Attachment file.zip.txt NoVirus Pass", "Body  NoVirus Pass", "Attachment file.zip Infected Delete" },
+                File.ReadAllLines(Path.Combine(_folder, "scanning.csv")).Skip(1).Select(line => line.Split(',')).Select(c => string.Join(" ", c[6], c[7], c[11], c[12])));
+            Assert.Contains(_log.Entries, entry => entry.Contains("The part 'file.zip' of the message from s@x.com"));
         }
 
         [Fact]

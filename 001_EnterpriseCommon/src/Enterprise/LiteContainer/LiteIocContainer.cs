@@ -41,14 +41,20 @@ namespace Enterprise.LiteContainer
             {
                 object result;
                 if (_objects.TryGetValue(serviceType, out result))
+                {
                     return result;
+                }
                 Func<ILiteContainer, object> provider;
                 if (!_providers.TryGetValue(serviceType, out provider))
+                {
                     throw new InvalidOperationException("No provider is registered for " + serviceType);
+                }
                 result = provider(this);
                 _objects.Add(serviceType, result);
                 if (result is IDisposable)
+                {
                     _disposables.Add((IDisposable)result);
+                }
                 return result;
             }
         }

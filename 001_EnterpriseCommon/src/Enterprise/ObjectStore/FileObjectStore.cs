@@ -26,7 +26,9 @@ namespace Enterprise.ObjectStore
         public IStoreObject OpenObject(Guid id)
         {
             if (!File.Exists(GetPath(id)))
+            {
                 throw new FileNotFoundException("The object store has no object " + id.ToString("B"), GetPath(id));
+            }
             return Open(id, FileMode.Open);
         }
 
@@ -89,7 +91,9 @@ namespace Enterprise.ObjectStore
                 var buffer = new byte[81920];
                 int read;
                 while ((read = _stream.Read(buffer, 0, buffer.Length)) > 0)
+                {
                     copy.Write(buffer, 0, read);
+                }
                 _stream.Position = position;
                 copy.Seek(0, SeekOrigin.Begin);
                 return copy;

@@ -64,7 +64,9 @@ namespace Enterprise.Scheduling
             {
                 TaskOperator taskOperator;
                 if (!_taskOperators.TryGetValue(taskId, out taskOperator))
+                {
                     throw new ArgumentException("No task is registered under the id " + taskId, "taskId");
+                }
                 return taskOperator;
             }
         }
@@ -87,10 +89,14 @@ namespace Enterprise.Scheduling
             {
                 ClearTimers();
                 if (_isDisposed)
+                {
                     return;
+                }
                 DateTime now = _currentTimeProvider.GetCurrentLocalTime();
                 foreach (TaskSchedule schedule in _scheduleProviders.SelectMany(provider => provider.TaskSchedules))
+                {
                     StartTimer(schedule, now + schedule.DelayCalculator.CalculateDelay(now));
+                }
             }
         }
 
@@ -119,7 +125,9 @@ namespace Enterprise.Scheduling
             lock (_lock)
             {
                 if (!_timers.Remove(timer))
+                {
                     return;
+                }
                 timer.Dispose();
                 if (_currentTimeProvider.GetCurrentLocalTime() < runTime)
                 {
@@ -128,7 +136,9 @@ namespace Enterprise.Scheduling
                 }
                 TaskOperator taskOperator;
                 if (_taskOperators.TryGetValue(schedule.TaskId, out taskOperator))
+                {
                     taskOperator.Run(TaskStartReason.Scheduled);
+                }
                 StartTimer(schedule, runTime + schedule.DelayCalculator.CalculateDelay(runTime));
             }
         }
@@ -152,9 +162,13 @@ namespace Enterprise.Scheduling
                 lock (_lock)
                 {
                     if (_isStopped)
+                    {
                         throw new ObjectDisposedException(typeof(TaskManager).Name);
+                    }
                     if (_thread != null && _thread.IsAlive)
+                    {
                         return;
+                    }
                     _thread = new Thread(() => Execute(taskStartReason)) { IsBackground = true, Name = _taskId };
                     _thread.Start();
                 }
@@ -169,7 +183,9 @@ namespace Enterprise.Scheduling
                     thread = _thread;
                 }
                 if (thread == null)
+                {
                     return;
+                }
                 _task.TryAbort();
                 thread.Join();
             }
@@ -184,7 +200,9 @@ namespace Enterprise.Scheduling
                 {
                     ExceptionHandlingStrategy.NotifyOnException(exception);
                     if (ExceptionHandlingStrategy.ShouldRethrow(exception))
+                    {
                         throw;
+                    }
                 }
             }
         }

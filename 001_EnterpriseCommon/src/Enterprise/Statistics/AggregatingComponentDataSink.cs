@@ -31,15 +31,21 @@ namespace Enterprise.Statistics
                 {
                     row = Activator.CreateInstance(type);
                     foreach (var key in keys)
+                    {
                         key.SetValue(row, key.GetValue(data, null), null);
+                    }
                     _rows.Add(row);
                 }
                 foreach (var property in properties)
                 {
                     if (property.IsDefined(typeof(CounterAttribute), false))
+                    {
                         Add(property, row, 1);
+                    }
                     else if (property.IsDefined(typeof(AccumulatorAttribute), false))
+                    {
                         Add(property, row, Convert.ToDecimal(property.GetValue(data, null)));
+                    }
                 }
             }
         }

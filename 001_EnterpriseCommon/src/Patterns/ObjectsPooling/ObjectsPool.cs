@@ -17,7 +17,9 @@ namespace Enterprise.Common.Patterns.ObjectsPooling
             Guard.CheckNotNull(pooledObjects, "pooledObjects");
 
             foreach (var pooledObject in pooledObjects)
+            {
                 _freeObjects.Add(pooledObject);
+            }
             Guard.CheckTrue(_freeObjects.Count > 0, "The pool needs at least one object");
         }
 
@@ -25,7 +27,9 @@ namespace Enterprise.Common.Patterns.ObjectsPooling
         {
             TPooledObject pooledObject;
             if (!_freeObjects.TryTake(out pooledObject, timeOut))
+            {
                 throw new TimeoutException("No pooled " + typeof(TPooledObject).Name + " was free within " + timeOut);
+            }
             return new PooledObjectHolder<TPooledObject>(pooledObject, _freeObjects.Add);
         }
     }

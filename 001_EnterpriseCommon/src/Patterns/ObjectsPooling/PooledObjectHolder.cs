@@ -22,7 +22,9 @@ namespace Enterprise.Common.Patterns.ObjectsPooling
         public void Dispose()
         {
             if (_released)
+            {
                 return;
+            }
             _released = true;
             _release(Value);
         }

@@ -51,7 +51,9 @@ namespace Common.PerformanceCounters
             public void Dispose()
             {
                 if (Interlocked.Exchange(ref _ended, 1) == 1)
+                {
                     return;
+                }
                 Interlocked.Add(ref _counter._totalTicks, _stopwatch.Elapsed.Ticks);
                 Interlocked.Increment(ref _counter._finished);
                 Interlocked.Decrement(ref _counter._active);

@@ -26,7 +26,9 @@ namespace Common.Registry
                 int newValue = enabled ? 1 : 0;
                 object oldValue = key.GetValue(VirusScanEnabled);
                 if (oldValue != null && Convert.ToInt32(oldValue) == newValue)
+                {
                     return false;
+                }
                 key.SetValue(VirusScanEnabled, newValue, RegistryValueKind.DWord);
                 return true;
             }

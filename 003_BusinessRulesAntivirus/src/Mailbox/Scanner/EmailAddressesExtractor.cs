@@ -20,12 +20,16 @@ namespace Mailbox.Scanner
         public static string Extract(string address)
         {
             if (string.IsNullOrEmpty(address))
+            {
                 return address;
+            }
 
             Match match = Encapsulated.Match(address);
             if (match.Success)
+            {
                 return EscapedCharacter.Replace(match.Groups["address"].Value,
                     escaped => ((char)Convert.ToInt32(escaped.Groups["code"].Value, 16)).ToString());
+            }
 
             match = LastCommonName.Match(address);
             return match.Success ? match.Groups["address"].Value : address;

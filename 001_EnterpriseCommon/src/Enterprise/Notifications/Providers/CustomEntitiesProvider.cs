@@ -14,7 +14,9 @@ namespace Enterprise.Notifications.Providers
         {
             Guard.CheckNotNull(values, "values");
             foreach (var value in values)
+            {
                 RegisterGetProperty(value.Key, value.Value);
+            }
         }
     }
 }

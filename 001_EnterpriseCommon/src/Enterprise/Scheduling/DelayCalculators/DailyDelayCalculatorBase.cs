@@ -13,7 +13,9 @@ namespace Enterprise.Scheduling.DelayCalculators
         protected DailyDelayCalculatorBase(TimeSpan startTime)
         {
             if (startTime < TimeSpan.Zero || startTime >= TimeSpan.FromDays(1))
+            {
                 throw new ArgumentOutOfRangeException("startTime", startTime, "A time of day is needed");
+            }
             _startTime = startTime;
         }
 
@@ -23,7 +25,9 @@ namespace Enterprise.Scheduling.DelayCalculators
             {
                 DateTime runTime = now.Date.AddDays(day) + _startTime;
                 if (runTime > now && IsRunDay(runTime.Date))
+                {
                     return runTime - now;
+                }
             }
             throw new InvalidOperationException("The schedule has no run day");
         }

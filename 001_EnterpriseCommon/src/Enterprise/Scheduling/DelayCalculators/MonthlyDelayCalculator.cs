@@ -10,7 +10,9 @@ namespace Enterprise.Scheduling.DelayCalculators
             : base(startTime)
         {
             if (dayOfMonth < 1 || dayOfMonth > 31)
+            {
                 throw new ArgumentOutOfRangeException("dayOfMonth", dayOfMonth, "A day of month is 1 to 31");
+            }
             _dayOfMonth = dayOfMonth;
         }
 

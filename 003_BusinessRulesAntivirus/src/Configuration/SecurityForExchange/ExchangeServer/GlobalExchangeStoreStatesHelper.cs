@@ -27,9 +27,13 @@ namespace Configuration.SecurityForExchange.ExchangeServer
 
             var storeGuids = storagesSubset.Stores.Select(store => store.StoreGuid).Distinct().ToList();
             foreach (var goneStore in globalStoreStates.StoreStates.Keys.Except(storeGuids).ToList())
+            {
                 globalStoreStates.StoreStates.Remove(goneStore);
+            }
             foreach (var newStore in storeGuids.Where(guid => !globalStoreStates.StoreStates.ContainsKey(guid)))
+            {
                 globalStoreStates.StoreStates.Add(newStore, true);
+            }
         }
     }
 }

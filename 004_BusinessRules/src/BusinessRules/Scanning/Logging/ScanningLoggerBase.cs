@@ -48,6 +48,7 @@ namespace BusinessRules.Scanning.Logging
                         = scanningContext.ScanningTime,
                     Verdict = verdict,
                     ProcessingLocalTime = CurrentTimeProvider.GetCurrentLocalTime(),
+                    FileName = GetFileName(scanningContext.Message),
                     HandlerName = HandlerName,
                     Type = GetMessageType(scanningContext)
                 };
@@ -72,5 +73,13 @@ namespace BusinessRules.Scanning.Logging
 
         protected abstract void WriteComponentLogger(ScanningLoggerMessage message);
         protected abstract ScanningObjectType GetMessageType(IMessageScanContext<TMessage, TScanResult> scanningContext);
+
+        /// <summary>
+        /// The scanned part's file name; a message that is not a file part has none.
+        /// </summary>
+        protected virtual string GetFileName(TMessage message)
+        {
+            return null;
+        }
     }
 }

@@ -16,7 +16,9 @@ namespace Enterprise.Scanning.Antivirus.Processor
         public static uint CalculateVersion(DateTime? issueDate)
         {
             if (!issueDate.HasValue)
+            {
                 return 0;
+            }
             double seconds = (issueDate.Value - Epoch).TotalSeconds;
             return (uint)Math.Max(1, Math.Min(uint.MaxValue, seconds));
         }
