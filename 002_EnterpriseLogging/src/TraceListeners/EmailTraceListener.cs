@@ -72,18 +72,19 @@ namespace Enterprise.Logging.TraceListeners
                 {
                     TryCreateWriter();
                     _writer.WriteLine(GetFormattedText(_bodyFormatter, data));
+                    var body = _writer.GetStringBuilder().ToString();
+
+                    // The buffer is disposed and cleared before the mail is built, so every body
+                    // holds a single entry, even after building an earlier mail failed.
+                    _writer.Dispose();
+                    _writer = null;
 
                     var emailMessage = new EmailMessage();
                     // If ToRecipients was never set, AddRange gets null; the failure is caught
                     // below and logged as a warning.
                     emailMessage.ToRecipients.AddRange(ToRecipients);
                     emailMessage.Subject = GetFormattedText(_subjectFormatter, data);
-                    emailMessage.Body = _writer.GetStringBuilder().ToString();
-
-                    // The buffer is disposed and cleared after each mail, so every body holds a
-                    // single entry.
-                    _writer.Dispose();
-                    _writer = null;
+                    emailMessage.Body = body;
 
                     // The send is asynchronous, so a send error is not caught by the handler
                     // below.

@@ -146,7 +146,7 @@ namespace Enterprise.Logging.TraceListeners
             // A limit of zero or less turns off size rolling. The limit is in KB, so 100 KB means
             // a roll once the tally passes 102400 bytes.
             return _configuration.FileSizeLimitInKb > 0 &&
-                   TallyKeepingFileStreamWriter.Tally > (_configuration.FileSizeLimitInKb*1024);
+                   TallyKeepingFileStreamWriter.Tally > (_configuration.FileSizeLimitInKb*1024L);
         }
     }
 }

@@ -27,9 +27,9 @@ namespace Enterprise.Logging.TraceListeners
         {
             AdvancedGuard.CheckValuesNotNull(new { configuration, roller, formatter });
 
-            // The directory must exist before the roller opens files in it; this uses the raw
-            // path, while the file list uses the expanded one.
-            Directory.CreateDirectory(configuration.LogPath);
+            // The directory must exist before the roller opens files in it; like the roller and
+            // the file list, this uses the expanded path.
+            Directory.CreateDirectory(EnvironmentHelper.ReplaceEnvironmentVariables(configuration.LogPath));
             
             _jobExecuter = jobExecuter;
             _roller = roller;

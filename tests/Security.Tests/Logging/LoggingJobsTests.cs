@@ -34,8 +34,9 @@ namespace Security.Tests.Logging
         public void DailyRollingFile_StartsEachFileWithHeader_AndOpensNextDaysFileAfterMidnight()
         {
             _clock.Now = new DateTime(2026, 1, 5, 23, 59, 0);
+            Environment.SetEnvironmentVariable("SECURITY_TESTS_LOGS", _dir);
             var listener = new DailyRollingFileTraceListener(new FileRollingLoggerConfigurationBase
-                { LogPath = _dir, NamingPattern = "app-{0:yyyyMMdd}", LogExtension = ".log", MatchPattern = "app-*", Autoflush = true },
+                { LogPath = Path.Combine("%SECURITY_TESTS_LOGS%", "logs"), NamingPattern = "app-{0:yyyyMMdd}", LogExtension = ".log", MatchPattern = "app-*", Autoflush = true },
                 "HEADER", new Fmt(e => e.Message), _clock, new PathInfoProvider());
 
             Trace(listener, "before");
@@ -43,8 +44,8 @@ namespace Security.Tests.Logging
             Trace(listener, "after");
             listener.Dispose();
 
-            Assert.Equal(new[] { "HEADER", "before" }, Lines("app-20260105.log"));
-            Assert.Equal(new[] { "HEADER", "after" }, Lines("app-20260106.log"));
+            Assert.Equal(new[] { "HEADER", "before" }, Lines("logs/app-20260105.log"));
+            Assert.Equal(new[] { "HEADER", "after" }, Lines("logs/app-20260106.log"));
         }
 
         [Fact]
@@ -103,20 +104,20 @@ namespace Security.Tests.Logging
         public void EmailTraceListener_SendsOneFormattedMailPerEntry_AndLogsFailureAsWarning()
         {
             var sender = new Sender();
-            var listener = new EmailTraceListener(sender, ComponentLogger(), new Fmt(e => "Alert: " + e.Title), new Fmt(e => e.Message))
-                { ToRecipients = new[] { "admin@example.com" } };
+            var listener = new EmailTraceListener(sender, ComponentLogger(), new Fmt(e => "Alert: " + e.Title), new Fmt(e => e.Message));
 
+            Trace(listener, "no recipients");
+            Assert.Empty(sender.Sent);
+            Assert.Equal(TraceEventType.Warning, Assert.Single(_memory.Entries).Severity);
+            Assert.Contains("ArgumentNullException", _memory.Entries[0].Message);
+
+            listener.ToRecipients = new[] { "admin@example.com" };
             Trace(listener, "disk full");
 
             var mail = Assert.Single(sender.Sent);
             Assert.Equal("Alert: title", mail.Subject);
             Assert.Equal("disk full", mail.Body.TrimEnd());
             Assert.Equal(new[] { "admin@example.com" }, mail.ToRecipients);
-
-            Trace(new EmailTraceListener(sender, ComponentLogger()), "no recipients");
-            Assert.Single(sender.Sent);
-            Assert.Equal(TraceEventType.Warning, Assert.Single(_memory.Entries).Severity);
-            Assert.Contains("ArgumentNullException", _memory.Entries[0].Message);
         }
 
         [Fact]
