@@ -121,13 +121,9 @@ namespace BusinessRules.Antivirus
             return resourceProvider => Enterprise.Common.Localizing.ResourcesStringsResourceProviderHelper.GetString_PerformanceCounters_BasesCorruptedDescription(resourceProvider);
         }
 
-        /// <summary>
-        /// Reads the same resource string as TimedOutDescriptionGetter, so this counter shows the
-        /// timed-out description text.
-        /// </summary>
         private static System.Func<Enterprise.Common.Localizing.IResourceProvider, string> MailBasesCorruptedDescriptionGetter()
         {
-            return resourceProvider => Enterprise.Common.Localizing.ResourcesStringsResourceProviderHelper.GetString_PerformanceCounters_TimedOutScansByAntivirusDescription(resourceProvider);
+            return resourceProvider => Enterprise.Common.Localizing.ResourcesStringsResourceProviderHelper.GetString_PerformanceCounters_MailBasesCorruptedDescription(resourceProvider);
         }
 
         private static System.Func<Enterprise.Common.Localizing.IResourceProvider, string> ScanningTimeDescriptionGetter()

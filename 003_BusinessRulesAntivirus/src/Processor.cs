@@ -79,8 +79,8 @@ namespace BusinessRules.Antivirus
         protected override FilterAction Process(TMessage message, Guid storeObjectId, out bool updateContent, out bool failed)
         {
             using (IStoreObject originalMessage = _objectStore.OpenObject(storeObjectId))
+            using (var backup = AntivirusSettings.ActionSettings.SaveOriginalCopyToBackup ? originalMessage.Duplicate() : null)
             {
-                var backup = AntivirusSettings.ActionSettings.SaveOriginalCopyToBackup ? originalMessage.Duplicate() : null;
                 var stopwatch = Stopwatch.StartNew();
                 AntivirusScannerResult engineResult = ScanWithPerformanceCounters(storeObjectId);
                 // The backup is duplicated before scanning, because a cleaning or deleting scan

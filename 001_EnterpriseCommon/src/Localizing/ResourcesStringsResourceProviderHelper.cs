@@ -26,6 +26,7 @@ namespace Enterprise.Common.Localizing
         public static string GetString_PerformanceCounters_TimedOutScansByAntivirusDescription(IResourceProvider resourceProvider) => Get(resourceProvider, "PerformanceCounters_TimedOutScansByAntivirusDescription");
         public static string GetString_PerformanceCounters_LicenseViolationDescription(IResourceProvider resourceProvider) => Get(resourceProvider, "PerformanceCounters_LicenseViolationDescription");
         public static string GetString_PerformanceCounters_BasesCorruptedDescription(IResourceProvider resourceProvider) => Get(resourceProvider, "PerformanceCounters_BasesCorruptedDescription");
+        public static string GetString_PerformanceCounters_MailBasesCorruptedDescription(IResourceProvider resourceProvider) => Get(resourceProvider, "PerformanceCounters_MailBasesCorruptedDescription");
         public static string GetString_PerformanceCounters_AverageScanningTimeByAntivirusDescription(IResourceProvider resourceProvider) => Get(resourceProvider, "PerformanceCounters_AverageScanningTimeByAntivirusDescription");
         public static string GetString_PerformanceCounters_ActiveScanningThreadsByAntivirusDescription(IResourceProvider resourceProvider) => Get(resourceProvider, "PerformanceCounters_ActiveScanningThreadsByAntivirusDescription");
         public static string GetString_Transport_StatusHeaderName(IResourceProvider resourceProvider) => Get(resourceProvider, "Transport_StatusHeaderName");

@@ -46,6 +46,8 @@ namespace BusinessRules.Antivirus.BackgroundScanning
                                     ? InfiniteTimeSpan
                                     : new TimeSpan(VsapiBackgroundScanningSettings.StoppingInterval, 0, 0);
 
+            // An abort of an earlier run must not end this one.
+            _waitHandle.Reset();
             SetBackgroundScanningStatus(true);
             // Blocks the calling thread for the whole scan, so this task holds its scheduler
             // thread until timeout or TryAbort.

@@ -68,11 +68,11 @@ namespace BusinessRules.Antivirus.PreprocessFilters
                 return true;
             }
 
-            // Each entry's display name is used as a wildcard mask, so one entry can match exactly
+            // Each entry's e-mail address is used as a wildcard mask, so one entry can match exactly
             // by its DN or folder name and also by pattern.
             var addressMasks =
                 AntivirusSettings.ExcludedEmailAddressesSettings.List.Select(
-                    addressMask => WildcardPatternFactory.Create(addressMask.DisplayName)).ToArray();
+                    addressMask => WildcardPatternFactory.Create(addressMask.Email)).ToArray();
 
             // "Email address" part at "Select Antivirus exclusions" window at Security Administrator
             var addresses = message.GetRecipientAddresses().ToArray();

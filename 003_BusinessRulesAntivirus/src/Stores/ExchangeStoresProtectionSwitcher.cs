@@ -47,17 +47,23 @@ namespace BusinessRules.Antivirus.Stores
             // outside this class.
             _subsetUpdatedEventSource.SubscribeToSubsetUpdatedEvent<IGlobalExchangeStoreStates>(PropagateExchangeStoreStates);
 
-            // Runs the first sync inside the constructor, so a failure here stops construction and
-            // no timer is scheduled.
+            // Runs the first sync inside the constructor, so a failure here stops construction; the
+            // timed resynchronization is scheduled all the same.
             PropagateExchangeStoreStatesAndScheduleSelfCall();
         }
 
         private void PropagateExchangeStoreStatesAndScheduleSelfCall()
         {
-            PropagateExchangeStoreStates();
-
-            // Reschedules only after the sync returns, so an exception stops the repeating loop.
-            _delayedJobExecuter.AddDelayedJob(_resynchronizationInterval, PropagateExchangeStoreStatesAndScheduleSelfCall);
+            try
+            {
+                PropagateExchangeStoreStates();
+            }
+            finally
+            {
+                // Reschedules after the sync, even a failed one, so an exception does not stop the
+                // repeating loop.
+                _delayedJobExecuter.AddDelayedJob(_resynchronizationInterval, PropagateExchangeStoreStatesAndScheduleSelfCall);
+            }
         }
 
         private void PropagateExchangeStoreStates()

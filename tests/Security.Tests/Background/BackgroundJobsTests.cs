@@ -179,6 +179,17 @@ namespace Security.Tests.Background
 
             Assert.Equal(0, VirusScanValue(VsapiRegistry.BackgroundScanning));
             Assert.Equal(0L, VirusScanValue(AgeLimit));
+
+            configuration.Set<IVsapiScanningSettings, bool>(s => s.EnableStopping, false);
+            for (int run = 0; run < 2; run++)
+            {
+                var thread = new Thread(() => task.Execute(TaskStartReason.Scheduled));
+                thread.Start();
+                // Runs until aborted, the second run too, after the first one's abort.
+                Assert.False(thread.Join(300));
+                task.TryAbort();
+                Assert.True(thread.Join(10000));
+            }
         }
 
         [Fact]
@@ -234,7 +245,15 @@ namespace Security.Tests.Background
                 Assert.Equal(0, VirusScanValue(VsapiRegistry.ReloadNow));
 
                 ExchangeStoreRegistryUtils.TrySetVirusScanEnabledValue(mailbox.StoreGuid, mailbox.StoreType, Server, false);
-                timer.Due();
+                timer.Fire();
+                Assert.Equal(1, StoreValue(mailbox));
+
+                configuration.Set<IStoragesSubset, IEnumerable<IExchangeStore>>(s => s.Stores,
+                    new[] { mailbox }.Select<IExchangeStore, IExchangeStore>(store => throw new InvalidOperationException("The storage settings cannot be read.")));
+                Assert.Throws<InvalidOperationException>(() => timer.Fire());
+                configuration.Set<IStoragesSubset, IEnumerable<IExchangeStore>>(s => s.Stores, new[] { mailbox, publicStore });
+                ExchangeStoreRegistryUtils.TrySetVirusScanEnabledValue(mailbox.StoreGuid, mailbox.StoreType, Server, false);
+                timer.Fire();
                 Assert.Equal(1, StoreValue(mailbox));
             }
         }
@@ -244,12 +263,19 @@ namespace Security.Tests.Background
         /// </summary>
         private sealed class ManualTimer : IDelayedJobExecuter
         {
-            public Action Due;
+            private Action _due;
 
             public ICancelableDelayedJob AddDelayedJob(TimeSpan delay, Action action)
             {
-                Due = action;
+                _due = action;
                 return null;
+            }
+
+            public void Fire()
+            {
+                var due = _due;
+                _due = null;
+                due();
             }
         }
 

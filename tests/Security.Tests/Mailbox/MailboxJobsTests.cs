@@ -126,7 +126,8 @@ namespace Security.Tests.Mailbox
                 .Set<IGroupExpandedAntivirusUserScanExclusions, IEnumerable<IScanExcludedItem>>(s => s.List, new[] { _config
                     .Set<IScanExcludedItem, string>(s => s.LegacyExchangeDn, "/o=Org/cn=Recipients/cn=vip")
                     .Set<IScanExcludedItem, string>(s => s.MailboxFolderName, "Safe")
-                    .Set<IScanExcludedItem, string>(s => s.DisplayName, "*@safe.com").Load<IScanExcludedItem>() });
+                    .Set<IScanExcludedItem, string>(s => s.Email, "*@safe.com")
+                    .Set<IScanExcludedItem, string>(s => s.DisplayName, "Safe partners").Load<IScanExcludedItem>() });
             Assert.True(start.Skips(3, Part(recipient: "/O=Org/cn=Recipients/cn=VIP")));
             Assert.True(start.Skips(3, Part(folder: "Safe")));
             Assert.True(start.Skips(3, Part(recipient: "a@safe.com")));
