@@ -1,3 +1,4 @@
+using System;
 using System.Net;
 using System.Net.NetworkInformation;
 
@@ -12,9 +13,11 @@ namespace Enterprise.Common
                 var globalProperties = IPGlobalProperties.GetIPGlobalProperties();
                 var hostname = Dns.GetHostName();
                 var computerDomainName = globalProperties.DomainName;
-                // Host "pc01" and domain "corp.local" give "pc01.corp.local"; with an empty domain
-                // the result is "pc01.".
-                var computerName = hostname + "." + computerDomainName;
+                // Host "pc01" and domain "corp.local" give "pc01.corp.local"; with an empty domain,
+                // or a host name that already ends in the domain, the host name is kept as it is.
+                var computerName = string.IsNullOrEmpty(computerDomainName) || hostname.EndsWith("." + computerDomainName, StringComparison.OrdinalIgnoreCase)
+                                       ? hostname
+                                       : hostname + "." + computerDomainName;
                 return computerName;
             }
 

@@ -9,6 +9,6 @@ namespace Enterprise.Common.SideBySide
 		Mips = 1,
 		Alpha = 2,
 		Ppc = 3,
-		Unknown = 4,
+		Unknown = 0xFFFF,
 	}
 }

@@ -49,8 +49,8 @@ namespace Security.Tests.Common
         [Fact]
         public void FullMachineName_IsHostDotDomain()
         {
-            Assert.Equal(Dns.GetHostName() + "." + IPGlobalProperties.GetIPGlobalProperties().DomainName,
-                HostAndDomainEnvironment.FullMachineName);
+            var domain = IPGlobalProperties.GetIPGlobalProperties().DomainName;
+            Assert.Equal(string.IsNullOrEmpty(domain) ? Dns.GetHostName() : Dns.GetHostName() + "." + domain, HostAndDomainEnvironment.FullMachineName);
         }
     }
 }
