@@ -15,10 +15,9 @@ namespace Enterprise.Common
                 var computerDomainName = globalProperties.DomainName;
                 // Host "pc01" and domain "corp.local" give "pc01.corp.local"; with an empty domain,
                 // or a host name that already ends in the domain, the host name is kept as it is.
-                var computerName = string.IsNullOrEmpty(computerDomainName) || hostname.EndsWith("." + computerDomainName, StringComparison.OrdinalIgnoreCase)
+                return string.IsNullOrEmpty(computerDomainName) || hostname.EndsWith("." + computerDomainName, StringComparison.OrdinalIgnoreCase)
                                        ? hostname
                                        : hostname + "." + computerDomainName;
-                return computerName;
             }
 
         }

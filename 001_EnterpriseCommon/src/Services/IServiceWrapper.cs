@@ -12,9 +12,6 @@ namespace Enterprise.Common.Services
         object Invoke(Func<object, object> invokeAction);
         void OnConnectionLost();
         void OnConnectionRestored();
-        /// <summary>
-        /// Renaming AquireRemoteTarget would break every implementer and caller of this interface.
-        /// </summary>
         void AquireRemoteTarget();
 	}
 }
