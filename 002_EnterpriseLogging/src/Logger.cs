@@ -34,7 +34,7 @@ namespace Enterprise.Logging
         public static LogEntry CreateLogEntryFromMessageAndSeverityAndCategoryAndEventId(string message, EventSeverity eventSeverity, string category, int eventId)
         {
             return new LogEntry(
-                (object)message,
+                message,
                 category,
                 DefaultPriority,
                 eventId,

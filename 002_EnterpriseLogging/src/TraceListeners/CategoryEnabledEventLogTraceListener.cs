@@ -68,10 +68,10 @@ namespace Enterprise.Logging.TraceListeners
             // empty category.
             var category = logEntry.Categories.FirstOrDefault() ?? string.Empty;
             // With no formatter, the bare message is written.
-            var format = Formatter == null ? logEntry.Message : Formatter.Format(logEntry);
+            var message = Formatter == null ? logEntry.Message : Formatter.Format(logEntry);
             
             // The trace event type is mapped back to the application's severity before writing.
-            _eventLog.Write(format, SeverityToTraceEventTypeMapper.Instance.MapBackward(eventType), category, id);
+            _eventLog.Write(message, SeverityToTraceEventTypeMapper.Instance.MapBackward(eventType), category, id);
             
             InstrumentationProvider.FireTraceListenerEntryWrittenEvent();
         }

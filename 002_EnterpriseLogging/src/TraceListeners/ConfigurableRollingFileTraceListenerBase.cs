@@ -53,7 +53,6 @@ namespace Enterprise.Logging.TraceListeners
 
                 _configuration = value;
 
-                TraceListener newListener;
                 lock (_lock)
                 {
                     // The old listener is disposed before the new one is built, which releases its
@@ -61,8 +60,7 @@ namespace Enterprise.Logging.TraceListeners
                     if (_textFileTraceListener != null)
                         _textFileTraceListener.Dispose();
 
-                    newListener = ConstructTraceListener(value);
-                    _textFileTraceListener = newListener;
+                    _textFileTraceListener = ConstructTraceListener(value);
                 }
             }
         }

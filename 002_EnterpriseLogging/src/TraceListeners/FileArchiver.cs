@@ -42,14 +42,14 @@ namespace Enterprise.Logging.TraceListeners
         /// Snapshots the input first so that list changes made by the queued jobs cannot disturb
         /// this enumeration.
         /// </summary>
-        private void TryArchive(System.Collections.Generic.IEnumerable<FileDescriptor> filenames)
+        private void TryArchive(System.Collections.Generic.IEnumerable<FileDescriptor> fileDescriptors)
         {
-            foreach (var archive in filenames
+            foreach (var fileDescriptor in fileDescriptors
                 .ToArray()
                 .Where(descriptor => string.Compare(Path.GetExtension(descriptor.FileFullName), ".zip", System.StringComparison.OrdinalIgnoreCase) != 0))
             {
                 // Each file is compressed on the executer, not on the caller's thread.
-                this._executer.Add(() => ArchiveCallback(archive));
+                this._executer.Add(() => ArchiveCallback(fileDescriptor));
             }
         }
 

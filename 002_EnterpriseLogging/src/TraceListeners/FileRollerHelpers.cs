@@ -25,15 +25,13 @@ namespace Enterprise.Logging.TraceListeners
         {
             AdvancedGuard.CheckValuesNotNull(new { configuration });
 
-            var input = new T
+            return new T
             {
                 LogPath = configuration.LogPath,
                 NamingPattern = configuration.NamingPattern,
                 LogExtension = configuration.LogExtension,
                 FileSizeLimitInKb = configuration.FileSizeLimitInKb,
             };
-
-            return input;
         }
 
         public static RollingLoggerConfiguration MakeRollingLoggerConfiguration(this FileRollingLoggerConfigurationBase configuration)

@@ -38,8 +38,7 @@ namespace Enterprise.Logging.TraceListeners
                 // The interval runs from the current file's creation time, not from when the
                 // process started.
                 var fileCreationTime = this.PathInfoProvider.GetLocalCreationTime(this.GetCurrentFile().Name);
-                var nextRollDate = this.CalculateNextRollDate(fileCreationTime);
-                return nextRollDate;
+                return this.CalculateNextRollDate(fileCreationTime);
             }
             catch (Exception)
             {
