@@ -52,9 +52,8 @@ namespace BusinessRules.Antivirus
         {
             Enterprise.Common.AdvancedGuard.CheckValuesNotNull(new { context, predicate });
 
-            // The cast selects the LINQ Where overload for IEnumerable, and the lambda adapts the
-            // Predicate to the Func that Where expects.
-            return ((IEnumerable<ScannedObjectDescription>)context.Objects).Where(_ => predicate(_));
+            // The lambda adapts the Predicate to the Func that Where expects.
+            return context.Objects.Where(_ => predicate(_));
         }
     }
 }

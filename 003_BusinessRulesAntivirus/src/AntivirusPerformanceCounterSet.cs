@@ -61,7 +61,7 @@ namespace BusinessRules.Antivirus
             return resourceProvider => Enterprise.Common.Localizing.ResourcesStringsResourceProviderHelper.GetString_PerformanceCounters_CanceledScansByAntivirus(resourceProvider);
         }
 
-        private static System.Func<Enterprise.Common.Localizing.IResourceProvider, string> CalmDescriptionGetter()
+        private static System.Func<Enterprise.Common.Localizing.IResourceProvider, string> CleanDescriptionGetter()
         {
             return resourceProvider => Enterprise.Common.Localizing.ResourcesStringsResourceProviderHelper.GetString_PerformanceCounters_CleanScansByAntivirus(resourceProvider);
         }

@@ -32,10 +32,10 @@ namespace BusinessRules.Antivirus
         /// <param name="message">Logger message</param>
         protected override void WriteComponentLogger(ScanningLoggerMessage message)
         {
-            // The guard is applied before the cast and the format call, so a null record fails
-            // with the parameter name.
+            // The guard is applied before the format call, so a null record fails with the
+            // parameter name.
             AdvancedGuard.CheckValuesNotNull(new { message });
-            ((IComponentLogger)ComponentLogger).Write(
+            ComponentLogger.Write(
                 Enterprise.Common.Logging.EventSeverity.Informational,
                 string.Format(
                     MessageProcessedText, 

@@ -66,14 +66,14 @@ namespace BusinessRules.Antivirus.AntivirusScannerService
 
                 // A fresh list per call collects every event raised during this scan and is
                 // returned with the result.
-                var scannedObjects = new List<EngineEventBase>();
+                var engineEvents = new List<EngineEventBase>();
                 // Handlers must be attached before scanning starts, or early events and exclusions
                 // would be missed.
-                SubscribeToScanTaskEvents(scannedObjects, scanTask);
+                SubscribeToScanTaskEvents(engineEvents, scanTask);
 
                 var result = Scan(scanTask);
 
-                return new AntivirusScannerResult(result, scannedObjects);
+                return new AntivirusScannerResult(result, engineEvents);
             }
         }
 
@@ -127,52 +127,52 @@ namespace BusinessRules.Antivirus.AntivirusScannerService
             return result;
         }
 
-        private void SubscribeToScanTaskEvents(ICollection<EngineEventBase> scannedObjects, IScanningTaskEvents scanTask)
+        private void SubscribeToScanTaskEvents(ICollection<EngineEventBase> engineEvents, IScanningTaskEvents scanTask)
         {
             scanTask.ObjectScanningStarted += OnObjectScanningStarted;
             scanTask.ErrorOccured +=
-                GetScannerEventHandler<OverloadedScanEventArgs<int>>(scannedObjects, engineEvent => new ErrorOccuredEvent(engineEvent));
+                GetScannerEventHandler<OverloadedScanEventArgs<int>>(engineEvents, engineEvent => new ErrorOccuredEvent(engineEvent));
             scanTask.ScanDepthExceeded +=
-                GetScannerEventHandler<ScanEventArgs>(scannedObjects, engineEvent => new ScanDepthExceededEvent(engineEvent));
+                GetScannerEventHandler<ScanEventArgs>(engineEvents, engineEvent => new ScanDepthExceededEvent(engineEvent));
             scanTask.ObjectCleaningFailed +=
-                GetScannerEventHandler<ScanEventArgs>(scannedObjects, engineEvent => new ObjectCleaningFailedEvent(engineEvent));
+                GetScannerEventHandler<ScanEventArgs>(engineEvents, engineEvent => new ObjectCleaningFailedEvent(engineEvent));
             scanTask.ObjectDeleted +=
-                GetScannerEventHandler<ScanEventArgs>(scannedObjects, engineEvent => new ObjectDeletedEvent(engineEvent));
+                GetScannerEventHandler<ScanEventArgs>(engineEvents, engineEvent => new ObjectDeletedEvent(engineEvent));
             scanTask.ObjectDisinfected +=
                 GetScannerEventHandler<ScanEventArgs>(
-                    scannedObjects, engineEvent => new ObjectDisinfectedEvent(engineEvent));
+                    engineEvents, engineEvent => new ObjectDisinfectedEvent(engineEvent));
             scanTask.ObjectFoundToBeClean +=
                 GetScannerEventHandler<ScanEventArgs>(
-                    scannedObjects, engineEvent => new ObjectFoundToBeCleanEvent(engineEvent));
+                    engineEvents, engineEvent => new ObjectFoundToBeCleanEvent(engineEvent));
             scanTask.ObjectFoundToBeMailbase +=
                 GetScannerEventHandler<ScanEventArgs>(
-                    scannedObjects, engineEvent => new ObjectFoundToBeMailbaseEvent(engineEvent));
+                    engineEvents, engineEvent => new ObjectFoundToBeMailbaseEvent(engineEvent));
             scanTask.ObjectNewSize +=
                 GetScannerEventHandler<OverloadedScanEventArgs<int>>(
-                    scannedObjects, engineEvent => new ObjectNewSizeEvent(engineEvent));
+                    engineEvents, engineEvent => new ObjectNewSizeEvent(engineEvent));
             scanTask.ObjectFoundToBePacked +=
                 GetScannerEventHandler<OverloadedScanEventArgs<string>>(
-                    scannedObjects, engineEvent => new ObjectFoundToBePackedEvent(engineEvent));
+                    engineEvents, engineEvent => new ObjectFoundToBePackedEvent(engineEvent));
             scanTask.ObjectFoundToBeArchived +=
                 GetScannerEventHandler<OverloadedScanEventArgs<string>>(
-                    scannedObjects, engineEvent => new ObjectFoundToBeArchivedEvent(engineEvent));
+                    engineEvents, engineEvent => new ObjectFoundToBeArchivedEvent(engineEvent));
             scanTask.ObjectFoundToBeCorrupted +=
                 GetScannerEventHandler<ScanEventArgs>(
-                    scannedObjects, engineEvent => new ObjectFoundToBeCorruptedEvent(engineEvent));
+                    engineEvents, engineEvent => new ObjectFoundToBeCorruptedEvent(engineEvent));
             scanTask.ObjectFoundToBeEncrypted +=
                 GetScannerEventHandler<ScanEventArgs>(
-                    scannedObjects, engineEvent => new ObjectFoundToBeEncryptedEvent(engineEvent));
+                    engineEvents, engineEvent => new ObjectFoundToBeEncryptedEvent(engineEvent));
             scanTask.ObjectFoundToBePasswordProtected +=
                 GetScannerEventHandler<ScanEventArgs>(
-                    scannedObjects, engineEvent => new ObjectFoundToBePasswordProtectedEvent(engineEvent));
+                    engineEvents, engineEvent => new ObjectFoundToBePasswordProtectedEvent(engineEvent));
             scanTask.CurabitityVerdict +=
                 GetScannerEventHandler<OverloadedScanEventArgs<global::Scanning.Antivirus.Engine.Interop.CurabilityVerdict>>(
-                    scannedObjects, engineEvent => new CurabitityVerdictEvent(engineEvent));
+                    engineEvents, engineEvent => new CurabitityVerdictEvent(engineEvent));
             scanTask.ThreatDetected +=
-                GetScannerEventHandler<ThreatDetectedEventArgs>(scannedObjects,
+                GetScannerEventHandler<ThreatDetectedEventArgs>(engineEvents,
                     engineEvent => new ThreatDetectedEvent(engineEvent));
             scanTask.ThreatSuspected +=
-                GetScannerEventHandler<ThreatDetectedEventArgs>(scannedObjects,
+                GetScannerEventHandler<ThreatDetectedEventArgs>(engineEvents,
                     engineEvent => new ThreatSuspectedEvent(engineEvent));
         }
 
@@ -194,9 +194,9 @@ namespace BusinessRules.Antivirus.AntivirusScannerService
         /// Builds a handler that converts each engine event and appends it to the shared per-scan
         /// list.
         /// </summary>
-        private static EventHandler<TEvent> GetScannerEventHandler<TEvent>(ICollection<EngineEventBase> scannedObjects, Func<TEvent, EngineEventBase> convertEvent) where TEvent: ScanEventArgs
+        private static EventHandler<TEvent> GetScannerEventHandler<TEvent>(ICollection<EngineEventBase> engineEvents, Func<TEvent, EngineEventBase> convertEvent) where TEvent: ScanEventArgs
         {
-            return (_, scanEventArgs) => scannedObjects.Add(convertEvent(scanEventArgs));
+            return (_, scanEventArgs) => engineEvents.Add(convertEvent(scanEventArgs));
         }
 
         /// <summary>

@@ -24,12 +24,12 @@ namespace BusinessRules.Antivirus.BackgroundScanning
             // registry; each save raises the other event, but the second pass finds nothing to
             // change and stops.
             subsetUpdatedEventSource.SubscribeToSubsetUpdatedEvent(typeof (IVsapiSubset),
-                                                                   WriteVsapiSettingsFromReqistryToConfiguration);
+                                                                   WriteVsapiSettingsFromRegistryToConfiguration);
             subsetUpdatedEventSource.SubscribeToSubsetUpdatedEvent(typeof (IVsapiScanningSettings),
                                                                    WriteVsapiSettingsFromConfigurationToRegistry);
         }
 
-        private void WriteVsapiSettingsFromReqistryToConfiguration()
+        private void WriteVsapiSettingsFromRegistryToConfiguration()
         {
             SynchronizeSubset((registrySubset, clusterSubset) =>
                                   {

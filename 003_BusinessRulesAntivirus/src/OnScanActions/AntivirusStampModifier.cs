@@ -21,12 +21,12 @@ namespace BusinessRules.Antivirus.OnScanActions
 
             // Relies on FilterAction and EngineResult already set by FilterActionChooser, so it
             // must run after it.
-            var isScanRequired = ComesWithinSkippingOfRepeatedScanning(messageScanContext) ||
+            var canSkipRepeatedScan = ComesWithinSkippingOfRepeatedScanning(messageScanContext) ||
                           CorruptedOrProtectedObjectWasPassed(messageScanContext);
 
             var message = messageScanContext.Message;
             message.AntivirusStamp = VersionCalculator.CalculateVersion(
-                isScanRequired ? AntivirusSettings.UpdateStatus.IssueDate :  null);
+                canSkipRepeatedScan ? AntivirusSettings.UpdateStatus.IssueDate :  null);
         }
 
         private bool ComesWithinSkippingOfRepeatedScanning(IMessageScanContext<AntivirusTransportMessage, AntivirusScannerResult> messageScanContext)

@@ -33,7 +33,7 @@ namespace BusinessRules.Antivirus.OnScanActions
             Write(
                 messageScanContext.ScanResult.EngineResult,
                 messageScanContext.FilterAction,
-                (ulong)((BusinessRules.Scanning.Message)messageScanContext.Message).Size);
+                (ulong)messageScanContext.Message.Size);
         }
 
         public void OnMessageScanned(IAntivirusMessageScanContext<VsapiMessage, AntivirusScannerResult> messageScanContext)

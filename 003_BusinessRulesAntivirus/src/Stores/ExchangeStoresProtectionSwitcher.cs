@@ -74,10 +74,10 @@ namespace BusinessRules.Antivirus.Stores
 
             foreach (var storage in storageSettings.Stores)
             {
-                var presult = TrySetVirusScanEnabledValueForStore(storage, globalStoreStates);
+                var valueChanged = TrySetVirusScanEnabledValueForStore(storage, globalStoreStates);
                 // Latches true once any store changes, and still visits every store instead of
                 // stopping early.
-                registrySetNewValue = registrySetNewValue ? registrySetNewValue : presult;
+                registrySetNewValue = registrySetNewValue ? registrySetNewValue : valueChanged;
             }
 
             if (registrySetNewValue)

@@ -12,13 +12,11 @@ namespace BusinessRules.Antivirus.Stores
             // to date with the storage settings, then saves it.
             AdvancedGuard.CheckValuesNotNull(configurationManager);
 
-            // The variable names are swapped: storageSettings holds the global store states, and
-            // that object is the one saved.
-            var storageSettings = configurationManager.Load<IGlobalExchangeStoreStates>();
-            var globalstoreState = configurationManager.Load<IStoragesSubset>();
+            var globalStoreStates = configurationManager.Load<IGlobalExchangeStoreStates>();
+            var storageSettings = configurationManager.Load<IStoragesSubset>();
             
-            GlobalExchangeStoreStatesHelper.SynchronizeStoresList(storageSettings, globalstoreState);
-            configurationManager.Save(storageSettings);
+            GlobalExchangeStoreStatesHelper.SynchronizeStoresList(globalStoreStates, storageSettings);
+            configurationManager.Save(globalStoreStates);
         }
     }
 }
