@@ -71,7 +71,7 @@ namespace BusinessRules.Scanning
 		{
 			try
 			{
-				// Process is an extension not shown here; its result task supplies the outcome.
+				// The first handler that can handle the task handles it; the task then supplies the result.
 				var task = handlersGetter().Process(taskToHandle);
 				return task.GetResult();
 			}
@@ -92,15 +92,14 @@ namespace BusinessRules.Scanning
 		{
 			// The catch-all preprocessor goes last so that earlier filters get the first chance to
 			// handle the task.
-			var filters = GetFilters().Concat(new IHandler<PreprocessFilterTask<TMessage>>[] { new DefaultPreprocessor() });
-			return filters;
+			return GetFilters().Concat(new IHandler<PreprocessFilterTask<TMessage>>[] { new DefaultPreprocessor() });
 		}
 		private IEnumerable<IHandler<ProcessorTask<TMessage>>> GetProcessorChain()
 		{
 			// Filters run ahead of processors, each wrapped so that it works on a processing task.
 			var filters = GetFilters().
 				Select(preprocessor =>
-				(IHandler<ProcessorTask<TMessage>>)new FilterToProcessorAdapter(preprocessor, _xmlSerializerProvider));
+				new FilterToProcessorAdapter(preprocessor, _xmlSerializerProvider));
 			return filters.Concat(GetProcessors());
 		}
 
